@@ -1,0 +1,57 @@
+using System;
+using System.Windows.Forms;
+using DrateVex.Config;
+using DrateVex.Properties;
+
+namespace DrateVex.Common
+{
+    internal partial class FormSplash : Form
+    {
+        public EventHandler OnStartApplication;
+        readonly Timer _t = new Timer();
+
+        internal FormSplash()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+
+            Width = Screen.PrimaryScreen.Bounds.Width;
+            Height = Screen.PrimaryScreen.Bounds.Height;
+            
+            // Shows the splash for two seconds before starting the application.
+            _t.Interval = 2000;
+            _t.Enabled = true;
+            _t.Tick += OnTimer;
+        }
+
+        protected override void OnPaintBackground(PaintEventArgs e)
+        {
+            // draw Splash Screen
+            e.Graphics.DrawImage(Resources.splash2, 0, 0);
+            // The version is drawn at the top-left over the splash image on every background
+            // paint.
+            e.Graphics.DrawString("V " + new ProgramInfo().Version, Font, new System.Drawing.SolidBrush(ForeColor), 0, 0);
+        }
+
+        private void OnTimer(object sender,EventArgs e)
+        {
+            // Disabled first so the tick fires only once even if startup takes longer than the
+            // interval.
+            _t.Enabled = false;
+            try
+            {
+                if (OnStartApplication != null)
+                    OnStartApplication(this, EventArgs.Empty);
+
+            }
+            catch
+            {
+            }
+            Close();
+        }
+    }
+}

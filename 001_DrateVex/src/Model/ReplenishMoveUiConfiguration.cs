@@ -1,0 +1,17 @@
+namespace DrateVex.Model
+{
+    /// <summary>
+    /// Replenishment moves forbid over-picking and leaving an incomplete order, but allow picking
+    /// straight from inventory.
+    /// </summary>
+    public class ReplenishMoveUiConfiguration : BaseUiConfiguration
+    {
+        public ReplenishMoveUiConfiguration()
+        {
+            AllowOverPick = OverPickOptions.NotAllowed;
+            AllowPickFromInventory = true;
+            AllowToExitNonCompletedOrder = false;
+            PromptBeforeSubmittingNonCompletedOrder = false;
+        }
+    }
+}
