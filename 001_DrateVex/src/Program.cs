@@ -3,7 +3,6 @@ namespace DrateVex
 	using System;
 	using System.Windows.Forms;
 
-	using OpenNETCF.Windows.Forms;
 
     using DrateVex.Common;
 	using DrateVex.Device;

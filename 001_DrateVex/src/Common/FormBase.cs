@@ -2,17 +2,10 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Threading;
-using DrateVex.Communications;
 using DrateVex.Barcode;
 using DrateVex.Config;
 using DrateVex.Device;
-using DrateVex.Database;
 using DrateVex.Model;
-using DrateVex.Runtime;
-using DrateVex.Runtime.Authentication;
-using DrateVex.Measurement;
-using DrateVex.Measurement.Chart;
-using DrateVex.Reporting;
 
 namespace DrateVex.Common
 {
@@ -52,8 +45,8 @@ namespace DrateVex.Common
             FormBorderStyle = FormBorderStyle.None;
             Top = 0;
             Left = 0;
-            Width = Screen.PrimaryScreen.Bounds.Size.Width;
-            Height = Screen.PrimaryScreen.Bounds.Size.Height;
+            Width = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Size.Width;
+            Height = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Size.Height;
             KeyPreview = true;
 
             // Posted so the subclass setup runs after loading has finished and the form is shown.

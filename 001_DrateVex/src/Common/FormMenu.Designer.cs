@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
-using OpenNETCF.Windows.Forms;
 
 using DrateVex.Config;
 using DrateVex.DataComms;

@@ -109,7 +109,7 @@ namespace DrateVex.Common
 
         #region Dialog Methods
 
-        internal static int Execute(string menutitle, string[] items)
+        internal static int Execute(string menutitle, params string[] items)
         {
             using (FormMenuPrompt fr = new FormMenuPrompt() { Text = menutitle })
             {

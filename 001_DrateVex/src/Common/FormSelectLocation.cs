@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using OpenNETCF.Windows.Forms;
 using System.Windows.Forms;
 using System.Linq;
 using DrateVex.Common;

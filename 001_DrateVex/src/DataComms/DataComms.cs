@@ -184,7 +184,7 @@ namespace DrateVex.DataComms
             }
         }
 
-        public void GetData(Model.DbStores.DataStore store, string arg)
+        public void GetData(Model.DbStores.DataStore store, string arg = null)
         {
             const string functionName = "GetData";
             var timer = new Common.PTimer(this, functionName);

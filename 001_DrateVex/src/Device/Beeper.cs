@@ -1,4 +1,3 @@
-using OpenNETCF.Device;
 
 namespace DrateVex.Device
 {

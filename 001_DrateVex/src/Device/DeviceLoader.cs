@@ -1,6 +1,4 @@
 using System.Windows.Forms; //Cursor
-using DrateVex.Exceptions;
-using DrateVex.Server;
 
 namespace DrateVex.Device
 {

@@ -7,7 +7,6 @@
  * and the loop repeats until no categories remain.
  */
 using DrateVex.Common;
-using DrateVex.Common.Printing;
 using DrateVex.Config;
 using DrateVex.DataComms;
 using DrateVex.Model;

@@ -8,7 +8,6 @@ namespace DrateVex.Model
 	using System.Windows.Forms;
 	using System.Drawing;
 
-	using OpenNETCF.Windows.Forms;
 	using OpenNETCF.ORM;
 
 	public class BasePick : IListViewDrawItem, IPick

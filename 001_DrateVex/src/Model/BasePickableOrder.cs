@@ -1,13 +1,11 @@
-using DrateVex.Model.Picks;
 using DrateVex.DataComms;
-using DrateVex.Exceptions;
 using OpenNETCF.ORM;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using System.Windows.Forms.CustomListView;
+using static System.Windows.Forms.CustomListView;
 
 namespace DrateVex.Model
 {
@@ -32,7 +30,7 @@ namespace DrateVex.Model
 		protected Type[] _pickTypes;
 		#endregion
 
-		protected BasePickableOrder(DbStores.DataStore ds, DbStores.PickStore ps, BaseUiConfiguration uiConfig, Type[] PickTypes)
+		protected BasePickableOrder(DbStores.DataStore ds, DbStores.PickStore ps, BaseUiConfiguration uiConfig, params Type[] PickTypes)
 		{
 			uiConfiguration = uiConfig;
 			DataStore = ds;
@@ -365,5 +363,13 @@ namespace DrateVex.Model
 			Initialise();
 		}
 
+	}
+
+	static class PickableOrderExtensions
+	{
+		internal static IPickStore GetPickStore(this IPickableOrder order)
+		{
+			return ((BasePickableOrder)order).GetPickStore();
+		}
 	}
 }

@@ -56,7 +56,7 @@ namespace DrateVex.Model
         /// Stores are cached per file name in DbStoresFactory, so the same store always maps to the
         /// same cached instance until released.
         /// </summary>
-        internal global::DrateVex.Model.DrateVex.Model.ModelDataStore this[DataStore store]
+        internal global::DrateVex.Model.ModelDataStore this[DataStore store]
         {
             get
             {

@@ -13,7 +13,6 @@ using DrateVex.Barcode;
 using DrateVex.Common;
 using DrateVex.Config;
 using DrateVex.Device;
-using OpenNETCF.Windows.Forms;
 
 #endregion
 

@@ -432,7 +432,7 @@ namespace DrateVex.Model
                     }
                     break;
 
-                case MenuAction.CompletePicking:
+                case MenuAction.CompleteLine:
                     var slm = GetSelectedLine();
                     if (slm == null)
                         return;

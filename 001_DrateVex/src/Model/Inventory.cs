@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using OpenNETCF.ORM;
 using System.Drawing;
-using System.Windows.Forms.CustomListView;
+using static System.Windows.Forms.CustomListView;
 using System.Text;
 
 namespace DrateVex.Model {

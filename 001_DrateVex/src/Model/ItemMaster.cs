@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DrateVex.Model.Pickings;
 using DrateVex.Config;
-using DrateVex.dev.WebServices;
 using OpenNETCF.ORM;
 
 namespace DrateVex.Model

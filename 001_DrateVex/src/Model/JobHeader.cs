@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using OpenNETCF.ORM;
-using Syvibex.GenericMobile;
 using DrateVex.Common;
 
 namespace DrateVex.Model

@@ -59,7 +59,7 @@ namespace DrateVex.Model
             string taskname = "( " + this.TaskName + " )";
 
             // Only stock lines have an item master with on-hand quantity and pick locations.
-            if (lineType == LineType.Stock)
+            if (lineType == LineType.Item)
             {
                 var nextPickLayer = this.GetItemMaster().GetNextPickLocation(this);
 
@@ -261,7 +261,7 @@ namespace DrateVex.Model
 
                 // Non-stock lines carry no warehouse or location, overriding whatever
                 // AssignLocation set.
-                if (this.GetLineType() != LineType.Stock)
+                if (this.GetLineType() != LineType.Item)
                 {
                     pick.Warehouse = "";
                     pick.Location = "";

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Data.SqlTypes;
-using DrateVex.dev.Model;
 using DrateVex.Common;
 using DrateVex.Common;
 using System.Collections.Generic;

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Microsoft.WindowsCE.Forms;
-using DrateVex.Util;
-using DrateVex.Business;
 using DrateVex.Common;
 using DrateVex.Common;
 namespace DrateVex.Model

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using DrateVex.Config;
-using DbStores;
+using static DrateVex.Model.DbStores;
 using OpenNETCF.ORM;
 
 namespace DrateVex.Model

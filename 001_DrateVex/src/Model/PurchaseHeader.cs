@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DrateVex.Business;
-using DrateVex.Util;
 using DrateVex.Config;
 using DrateVex.Common;
 using OpenNETCF.ORM;

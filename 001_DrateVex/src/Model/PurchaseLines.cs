@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using OpenNETCF.ORM;
-using System.Windows.Forms.CustomListView;
+using static System.Windows.Forms.CustomListView;
 using System.Drawing;
 using DrateVex.Config;
 

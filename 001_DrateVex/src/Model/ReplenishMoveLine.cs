@@ -36,7 +36,7 @@ namespace DrateVex.Model
 
         public string ItemCode { get; set; }
 
-        public override IPick CreatePick(DrateVex.Barcode.IBarcodeInfo bi)
+        public override IPick CreatePick(IBarcodeInfo bi)
         {
             var im = GetItemMaster();
             var p = base.CreatePick(bi) as TransferPickLine ;

@@ -8,7 +8,7 @@ namespace DrateVex.Model
     {
         public ReplenishMoveUiConfiguration()
         {
-            AllowOverPick = OverPickOptions.NotAllowed;
+            AllowOverPick = OverPickMode.NotAllowed;
             AllowPickFromInventory = true;
             AllowToExitNonCompletedOrder = false;
             PromptBeforeSubmittingNonCompletedOrder = false;

@@ -109,7 +109,7 @@ namespace DrateVex.Model
         /// <returns>String Array containing data</returns>
         private string[] GetData()
         {
-            MasterFileLink link = GetItemMaster();
+            ItemMaster link = GetItemMaster();
             double qty;
             // Only an exact StocktakePickHistory shows its stored QtyPicked; a derived type falls
             // back to GetQtyPicked.

@@ -1,5 +1,4 @@
 using OpenNETCF.ORM;
-using DrateVex.Utility;
 
 namespace DrateVex.Model
 {

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DrateVex.Business;
-using Microsoft.WindowsCE.Forms;
 using DrateVex.Config;
 using OpenNETCF.ORM;
-using Avalon.Helper;
-using DrateVex.Util;
 
 namespace DrateVex.Model
 {

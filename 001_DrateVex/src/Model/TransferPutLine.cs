@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DrateVex.Config;
 using OpenNETCF.ORM;
-using DrateVex.Util;
-using DrateVex.Business;
 using System.Windows.Forms;
 using System.Drawing;
 

@@ -129,6 +129,8 @@ namespace DrateVex.Model
 
         double GetQtyRequired();
         double GetQtyPicked();
+        double GetQtyOnHand();
+        void UpdatePickedQty();
 
         IEnumerable<IPick> GetPicks();
 
@@ -141,6 +143,7 @@ namespace DrateVex.Model
         /// </summary>
         void IsValidPick(IPick pick);
         void AddPick(IPick pick);
+        void UpdatePick(IPick pick);
 
         bool IsCompleted();
         void Complete();
@@ -232,7 +235,8 @@ namespace DrateVex.Model
         Submit = 5,
         ExitPicking = 6,
         None = 7,
-        ChangeLocation = 8
+        ChangeLocation = 8,
+        Quit = 9
     }
 
     public enum OrderMessage

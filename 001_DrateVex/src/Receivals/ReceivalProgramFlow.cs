@@ -9,7 +9,6 @@
 using DrateVex.Common;
 using DrateVex.DataComms;
 using DrateVex.Model;
-using DrateVex.Tasks;
 using DrateVex.Common;
 using DrateVex.Config;
 using OpenNETCF.ORM;
@@ -160,7 +159,7 @@ namespace DrateVex.Receivals
                 f = sender as FormBase;
                 if (f != null)
                     f.ProgressMessage = "Refreshing Orders...";
-                DataComms.DataComms.Instance.GetData(DataStore.ReceiveDbStore);
+                DataComms.DataComms.Instance.GetData(DataStore);
                 _orders = Load();
                 if (f != null)
                     f.ProgressMessage = "";

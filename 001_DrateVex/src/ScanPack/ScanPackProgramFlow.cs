@@ -6,7 +6,6 @@
  * ProgramSettings.
  */
 using DrateVex.Common;
-using DrateVex.Common.Printing;
 using DrateVex.Config;
 using DrateVex.DataComms;
 using DrateVex.Model;

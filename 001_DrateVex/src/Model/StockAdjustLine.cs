@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+
+namespace DrateVex.Model
+{
+    /// <summary>
+    /// The single line of a stock adjustment: the item being adjusted. Its pick is stored by
+    /// StockAdjustHelper, so the line keeps none of its own.
+    /// </summary>
+    public class StockAdjustLine : BasePickableLine<StockAdjust.StockAdjustPick>
+    {
+        public string ItemCode { get; set; }
+
+        public override string GetLineCode()
+        {
+            return ItemCode;
+        }
+
+        public override LineType GetLineType()
+        {
+            return LineType.Item;
+        }
+
+        public override string GetLineDescription()
+        {
+            return GetItemMaster().ItemDescription;
+        }
+
+        public override double GetQtyRequired()
+        {
+            // An adjustment has no required quantity, so over-pick checks never trigger.
+            return 9999999999.0;
+        }
+
+        protected override IEnumerable<IPick> _loadPicks()
+        {
+            return new IPick[] { };
+        }
+    }
+}
