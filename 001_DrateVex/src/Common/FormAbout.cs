@@ -39,7 +39,7 @@ namespace DrateVex.Common
             this.Controls.Add(this.lblTitle);
             this.FormBorderStyle = FormBorderStyle.None;
             this.WindowState = FormWindowState.Maximized;
-            this.ResumeLayout(false);
+            this.ResumeLayout(true);
         }
 
         internal FormAbout()

@@ -58,7 +58,7 @@ namespace DrateVex.Config
             this.Controls.Add(this.pnlButtons);
             this.FormBorderStyle = FormBorderStyle.None;
             this.WindowState = FormWindowState.Maximized;
-            this.ResumeLayout(false);
+            this.ResumeLayout(true);
         }
 
         internal FormSetup()

@@ -1,12 +1,12 @@
+/*
+ * The contracts a device plugin (*.dev.dll) implements, public so that plugins can reference them;
+ * PluginHelper matches them by full name.
+ */
 using System;
 using System.Windows.Forms;
 
 namespace DrateVex.Device
 {
-    /// <summary>
-    /// The contracts a device plugin (*.dev.dll) implements; public so plugins can reference them.
-    /// PluginHelper matches them by full name.
-    /// </summary>
     public delegate void OnBarcodeScannedEvent(string barcode, string symbology);
 
     public interface IBarcodeScanner

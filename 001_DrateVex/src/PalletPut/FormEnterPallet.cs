@@ -61,7 +61,7 @@ namespace DrateVex.PalletPut
             this.Controls.Add(this.btnBack);
             this.FormBorderStyle = FormBorderStyle.None;
             this.WindowState = FormWindowState.Maximized;
-            this.ResumeLayout(false);
+            this.ResumeLayout(true);
         }
 
         internal FormEnterPallet()

@@ -71,7 +71,7 @@ namespace DrateVex.StockAdjust
             this.Controls.Add(this.btnBack);
             this.FormBorderStyle = FormBorderStyle.None;
             this.WindowState = FormWindowState.Maximized;
-            this.ResumeLayout(false);
+            this.ResumeLayout(true);
         }
 
         internal FormSelectItem()

@@ -83,7 +83,7 @@ namespace DrateVex.QuickTransfer
             this.Controls.Add(this.pnlButtons);
             this.FormBorderStyle = FormBorderStyle.None;
             this.WindowState = FormWindowState.Maximized;
-            this.ResumeLayout(false);
+            this.ResumeLayout(true);
         }
 
         internal FormEnterSourceLocation()

@@ -75,7 +75,7 @@ namespace DrateVex.QuickTransfer
             this.Controls.Add(this.btnBack);
             this.FormBorderStyle = FormBorderStyle.None;
             this.WindowState = FormWindowState.Maximized;
-            this.ResumeLayout(false);
+            this.ResumeLayout(true);
         }
 
         internal FormSelectItemToTransfer()

@@ -14,7 +14,7 @@ namespace Utility
             public ushort wYear, wMonth, wDayOfWeek, wDay, wHour, wMinute, wSecond, wMilliseconds;
         }
 
-        [DllImport("coredll.dll", SetLastError = true)]
+        [DllImport("coredll.dll")]
         private static extern bool SetLocalTime(ref SYSTEMTIME time);
 
         internal static void SetDateTime(DateTime date)

@@ -1,20 +1,39 @@
+using System;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Utility
 {
     /// <summary>
-    /// Sends a key to the focused control as if it had been typed, for keys the device's keypad
-    /// lacks.
+    /// Types a key into the focused control, for keys the device's keypad lacks.
     /// </summary>
     static class KeyPress
     {
+        private const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_CHAR = 0x102;
+
         /// <summary>
-        /// Presses and releases key, with Shift held down when shift is true; the key is named in
-        /// braces for SendKeys, e.g. Keys.Subtract as {SUBTRACT}.
+        /// Sends key down, the character it types (numeric keypad keys only, e.g. Keys.Subtract
+        /// types '-'), and key up to the focused control, as the message loop would. silent asks
+        /// the device for no key click; there is none here.
         /// </summary>
-        internal static void Press(Keys key, bool shift)
+        internal static void Press(Keys key, bool silent)
         {
-            SendKeys.Send((shift ? "+" : "") + "{" + key.ToString().ToUpperInvariant() + "}");
+            Control target = null;
+            foreach (Form form in Application.OpenForms)
+                if (form.ContainsFocus)
+                    target = form;
+            while (target is ContainerControl && ((ContainerControl)target).ActiveControl != null)
+                target = ((ContainerControl)target).ActiveControl;
+            if (target == null)
+                return;
+
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+            Action<int, int> send = (msg, wParam) =>
+                wndProc.Invoke(target, new object[] { Message.Create(target.Handle, msg, (IntPtr)wParam, IntPtr.Zero) });
+            send(WM_KEYDOWN, (int)key);
+            if (key >= Keys.NumPad0 && key <= Keys.Divide)
+                send(WM_CHAR, "0123456789*+,-./"[key - Keys.NumPad0]);
+            send(WM_KEYUP, (int)key);
         }
     }
 }
