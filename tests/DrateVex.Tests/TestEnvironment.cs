@@ -20,6 +20,7 @@ namespace DrateVex.Tests
         static Process _server;
         internal static string ServerUrl { get; private set; }
         internal static string ServerData { get; private set; }
+        internal static string ServerExe => Path.Combine(Built("stubs/Server"), "DrateVexServer.exe");
 
         static string FindRepo()
         {
@@ -69,7 +70,7 @@ namespace DrateVex.Tests
             ServerData = Path.Combine(Path.GetTempPath(), "dratevex-server-" + port);
             Directory.CreateDirectory(ServerData);
             _server = Process.Start(new ProcessStartInfo("mono",
-                "\"" + Path.Combine(Built("stubs/Server"), "DrateVexServer.exe") + "\" " + ServerUrl + " \"" + ServerData + "\"")
+                "\"" + ServerExe + "\" " + ServerUrl + " \"" + ServerData + "\"")
             { UseShellExecute = false, RedirectStandardOutput = true });
             AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { _server.Kill(); } catch { } };
             if (!(_server.StandardOutput.ReadLine() ?? "").StartsWith("listening"))
