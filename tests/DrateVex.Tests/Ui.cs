@@ -69,6 +69,21 @@ namespace DrateVex.Tests
             throw new MissingMethodException(o.GetType().Name, method);
         }
 
+        /// <summary>Runs then once cond holds, or after ms at the latest, from the message loop.</summary>
+        internal static void WaitFor(Func<bool> cond, int ms, Action then)
+        {
+            var until = DateTime.Now.AddMilliseconds(ms);
+            var t = new Timer { Interval = 50 };
+            t.Tick += (s, e) =>
+            {
+                if (!cond() && DateTime.Now < until)
+                    return;
+                t.Dispose();
+                then();
+            };
+            t.Start();
+        }
+
         /// <summary>A scan as the scanner plug-in delivers it.</summary>
         internal static void Scan(Form f, string barcode) => Call(f, "__OnBarcode", barcode, "");
 
