@@ -108,11 +108,11 @@ namespace DrateVex.Tests
             if (_steps.Count > 0 && _steps.Peek().Key.IsInstanceOfType(top))
             {
                 var act = _steps.Dequeue().Value;
-                top.BeginInvoke(new MethodInvoker(() => act(top)));
+                WaitFor(() => false, 300, () => act(top));
             }
             else if (top is FormMessage)
             {
-                top.BeginInvoke(new MethodInvoker(() => Click(top, "btn2")));
+                WaitFor(() => false, 300, () => Click(top, "btn2"));
             }
         }
 

@@ -76,7 +76,9 @@ namespace DrateVex.Common
         /// </summary>
         protected void HandleClick(object o, ClickHandler handler)
         {
-            var c = o as Control;
+            // A form is not disabled: Mono ignores Close on a disabled form, so a handler that
+            // closes its own form would leave it open.
+            var c = o is Form ? null : o as Control;
 
             try
             {

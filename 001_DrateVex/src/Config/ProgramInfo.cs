@@ -49,7 +49,7 @@ namespace DrateVex.Config
             Copyright = GetAttribute<System.Reflection.AssemblyCopyrightAttribute>(asm).Copyright;
             Guid = GetAttribute<System.Runtime.InteropServices.GuidAttribute>(asm).Value;
             Version = asm.GetName().Version;
-            Updated = new FileInfo(ExeFileName).LastWriteTime.ToString("dd MMM yyyy");
+            Updated = new FileInfo(new Uri(ExeFileName).LocalPath).LastWriteTime.ToString("dd MMM yyyy");
         }
 
         internal RegistryKey GetKey()
