@@ -55,6 +55,22 @@ namespace DrateVex.Tests
         }
 
         /// <summary>
+        /// Reads the server's master data, as the warehouse would see it.
+        /// </summary>
+        internal static T[] Master<T>() where T : class
+        {
+            using (var db = new Model.ModelDataStore(Path.Combine(ServerData, "master.db")))
+            {
+                db.AddEntities();
+                return db.Select<T>().ToArray();
+            }
+        }
+
+        internal static double Stock(string item, string location) =>
+            Master<Model.Inventory>().Where(i => i.ItemCode == item && i.WarehouseCode.ToUpper() + ":" + i.LocationCode == location)
+                .Sum(i => i.InventoryQty ?? 0);
+
+        /// <summary>
         /// Starts the server stand-in once and points the app's URL setting at it.
         /// </summary>
         internal static void Server()

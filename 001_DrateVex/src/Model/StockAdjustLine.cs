@@ -31,6 +31,14 @@ namespace DrateVex.Model
             return 9999999999.0;
         }
 
+        /// <summary>
+        /// StockAdjustHelper stores the pick itself once the user confirms, so a negative
+        /// quantity is an adjustment down, not a removal of earlier picks.
+        /// </summary>
+        public override void AddPick(IPick pick)
+        {
+        }
+
         protected override IEnumerable<IPick> _loadPicks()
         {
             return new IPick[] { };
