@@ -201,10 +201,11 @@ namespace OpenNETCF.ORM
             });
         }
 
+        // A double is declared DOUBLE: Mono.Data.Sqlite reads a REAL column back as a float.
         static string Column(SqlEntityInfo e, PropertyInfo p)
         {
             var t = Nullable.GetUnderlyingType(p.PropertyType) ?? p.PropertyType;
-            var type = t == typeof(string) ? "TEXT" : t == typeof(DateTime) ? "DATETIME" : t == typeof(double) ? "REAL" : "INTEGER";
+            var type = t == typeof(string) ? "TEXT" : t == typeof(DateTime) ? "DATETIME" : t == typeof(double) ? "DOUBLE" : "INTEGER";
             var key = p != e.Key ? "" : e.Identity ? " PRIMARY KEY AUTOINCREMENT" : " PRIMARY KEY";
             return Quote(p.Name) + " " + type + key;
         }

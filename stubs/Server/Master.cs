@@ -163,10 +163,36 @@ namespace DrateVexServer
             m.Update(item);
         }
 
+        /// <summary>
+        /// Takes qty (base units) of from's item out of the rows at from's location whose attributes
+        /// match the ones from sets (an empty one matches any; the exact row first, then by expiry)
+        /// and, unless w is null, adds it at w:l with each row's attributes. A shortfall at the
+        /// source is still added at w:l.
+        /// </summary>
         internal static void Move(SQLiteDataStore m, Inventory from, double qty, string w, string l)
         {
-            Adjust(m, from, -qty);
-            Adjust(m, At(from, w, l), qty);
+            var rows = m.Select<Inventory>("ItemCode", from.ItemCode, false).Where(r => Fits(r, from))
+                .OrderBy(r => Same(r, from) ? 0 : 1).ThenBy(r => r.ExpiryDate ?? DateTime.MaxValue).ToList();
+            foreach (var r in rows)
+            {
+                if (qty <= 1e-9)
+                    break;
+                var n = Math.Min(qty, r.InventoryQty ?? 0);
+                Adjust(m, r, -n);
+                if (w != null)
+                    Adjust(m, At(r, w, l), n);
+                qty -= n;
+            }
+            if (w != null && qty > 1e-9)
+                Adjust(m, At(from, w, l), qty);
+        }
+
+        static bool Fits(Inventory r, Inventory key)
+        {
+            bool F(string a, string b) => N(b) == null || N(a) == N(b);
+            return string.Equals(r.WarehouseCode, key.WarehouseCode, StringComparison.OrdinalIgnoreCase) && r.LocationCode == key.LocationCode
+                && F(r.SerialNo, key.SerialNo) && (key.ExpiryDate == null || r.ExpiryDate?.Date == key.ExpiryDate?.Date) && F(r.BatchNo, key.BatchNo)
+                && F(r.RevisionNo, key.RevisionNo) && F(r.ItemGrade, key.ItemGrade) && F(r.ItemColour, key.ItemColour) && F(r.ItemSize, key.ItemSize);
         }
 
         /// <summary>Writes rows back in place of all rows whose field has that value (for tables without a key).</summary>

@@ -97,6 +97,8 @@ namespace DrateVexServer
                         Copy<JobTasks>(F("OrderNumber", h.OrderNumber));
                         Copy<JobLinesActuals>(F("OrderNumber", h.OrderNumber));
                     }
+                    // Every item too: a scanned item that no line has becomes a new job line.
+                    Items(_m.Select<ItemMaster>(false).Select(i => i.ItemCode));
                     Copy<DescriptorMaster>();
                     Copy<LabourMaster>();
                     break;
