@@ -62,6 +62,11 @@ namespace DrateVex
 				// Initialise the Device/Scanner classes.
 				DeviceLoader.Initialise();
 
+				// Settings kept from the last login, e.g. whether badges may be scanned to log in.
+				var ini = new DrateVex.Config.ProgramInfo().IniFile;
+				if (System.IO.File.Exists(ini))
+					DrateVex.Config.ProgramSettings.Instance.LoadFromString(System.IO.File.ReadAllText(ini));
+
 				// Exceptions from the login flow are only logged, so the splash screen stays in
 				// control afterwards.
 				var login = new FormLogin();

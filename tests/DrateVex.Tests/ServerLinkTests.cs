@@ -86,7 +86,7 @@ namespace DrateVex.Tests
             var store = DbStores.Stores[DbStores.DataStore.DispatchDbStore];
             var before = store.Select<Carton>().Count();
 
-            Comms.Instance.CreateLabels("SO5001 (101)", 2);
+            Comms.Instance.CreateLabels("SO5003 (103)", 2);
 
             var cartons = store.Select<Carton>().Skip(before).ToArray();
             Assert.Equal(2, cartons.Length);

@@ -108,7 +108,15 @@ namespace DrateVex.Tests
             if (_steps.Count > 0 && _steps.Peek().Key.IsInstanceOfType(top))
             {
                 var act = _steps.Dequeue().Value;
-                WaitFor(() => false, 300, () => act(top));
+                WaitFor(() => false, 300, () =>
+                {
+                    try { act(top); }
+                    catch (Exception x)
+                    {
+                        Messages.Add("error: " + (x.InnerException ?? x).Message);
+                        top.Close();
+                    }
+                });
             }
             else if (top is FormMessage)
             {

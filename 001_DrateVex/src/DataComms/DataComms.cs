@@ -130,6 +130,8 @@ namespace DrateVex.DataComms
                 throw new Exception("Error occured:\n" + result.Substring(3));
             }
             ProgramSettings.Instance.LoadFromString(result);
+            // Kept for the next start, which reads them before the login screen is made.
+            System.IO.File.WriteAllText(pInfo.IniFile, ProgramSettings.Instance.SaveToString());
             if (ProgramSettings.Instance.ServerDateTime > 0)
             {
                 var date = DateTime.FromOADate(ProgramSettings.Instance.ServerDateTime);

@@ -50,17 +50,8 @@ namespace DrateVex.Jobs
             currentOrder.Initialise();
 
             // When locking is enabled, declining the in-use prompt leaves the order untouched.
-            // With split picking by category the lock is attempted again in a loop, which only
-            // ends when the user agrees.
-            while (ProgramSettings.Instance.Jobs_LockOrders)
-            {
-                if (LockOrder(frmSelect, currentOrder))
-                    break;
-                else if (ProgramSettings.Instance.Jobs_SplitPickingByCategory)
-                    continue;
-
+            if (ProgramSettings.Instance.Jobs_LockOrders && !LockOrder(frmSelect, currentOrder))
                 return ResultListSelect.DoNothing;
-            }
 
             bool isProcessed = ProcessOrder(currentOrder);
 

@@ -82,10 +82,12 @@ namespace DrateVex.Model {
             // A null line number becomes 0. _loadPicks filters by the same value, so the picks are
             // found again.
             p.LineNumber = LineNumber??0;
-            // Takes the configured default qty. The receipt total so far is passed in, with null
+            // Takes the configured default qty; <ALL> is the quantity still to receive, with null
             // counting as 0.
-            p.AssignQty(this, ProgramSettings.Instance.Receive_DefaultQty, TotalReceiptQty ?? 0);
-            p.AssignLocation(this, ProgramSettings.Instance.Receiving_Location);
+            p.AssignQty(this, ProgramSettings.Instance.Receive_DefaultQty, RemainingQty ?? 0);
+            // A location chosen at the prompt is the order's current location, as with <ORDER>.
+            var loc = ProgramSettings.Instance.Receiving_Location;
+            p.AssignLocation(this, LocationHelper.IsPromptLocation(loc) ? "<ORDER>" : loc);
             return p;
         }
 

@@ -303,8 +303,8 @@ namespace DrateVex.Model
         }
 
         /// <summary>
-        /// Creates one pick for each inventory record at the current location, all on a single
-        /// shared line, then rebuilds the lines by item from those picks.
+        /// Creates one pick for each inventory record at the current location, each on a line of
+        /// its item, then rebuilds the lines by item from those picks.
         /// </summary>
         internal void CreateLocationPics()
         {
@@ -312,24 +312,17 @@ namespace DrateVex.Model
                 new FilterCondition("WarehouseCode", GetCurrentLocation().WarehouseCode, FilterCondition.FilterOperator.Equals),
                 new FilterCondition("LocationCode", GetCurrentLocation().LocationCode, FilterCondition.FilterOperator.Equals) });
 
-            var pics = new List<TransferPickLine>();
-            var line = new TransferLine { OrderNumber = GetOrderNumber() };
-
-            line.SetLineOrder(this);
             foreach (var inventory in inventories)
             {
+                var line = new TransferLine { OrderNumber = GetOrderNumber(), LineCode = inventory.ItemCode };
+
+                line.SetLineOrder(this);
                 // CreatePick is given null.
                 var p = line.CreatePick(null) as TransferPickLine;
 
                 BasePick.PopulateFromInventory(p, inventory);
                 p.OrderNumber = GetOrderNumber();
-                pics.Add(p);
-            }
-
-            // Picks are added only after all of them have been created and filled from inventory.
-            foreach (var pick in pics)
-            {
-                line.AddPick(pick);
+                line.AddPick(p);
             }
 
             this._UpdateLinesFromPicks();
@@ -583,10 +576,11 @@ namespace DrateVex.Model
                 return new StocktakeLine[0];
             }
 
-            // A fresh line at the current location, which must already be set.
+            // A fresh line at the current location, if any: with Stocktake_Location <DEFAULT>
+            // none is chosen.
             var l = new StocktakeLine
                     {
-                        WarehouseCode = GetCurrentLocation().WarehouseCode, LocationCode = GetCurrentLocation().LocationCode
+                        WarehouseCode = GetCurrentLocation()?.WarehouseCode, LocationCode = GetCurrentLocation()?.LocationCode
                     };
 
             l.SetLineOrder(this);

@@ -63,15 +63,15 @@ namespace DrateVex.Model
             return loc1Info + loc2Info;
         }
         /// <summary>
-        /// The result is never above zero: alert 10 with stock 4 gives Min(6, 0) = 0, alert 4 with
-        /// stock 10 gives -6. Null values count as 0.
+        /// The result is never below zero: alert 10 with stock 4 gives 6, alert 4 with stock 10
+        /// gives 0. Null values count as 0.
         /// </summary>
         public override double GetQtyRequired()
         {
             double alertLevel = this.AlertLevel ?? 0;
             double defaultSOH = this.SOH_Default ?? 0;
 
-            return Math.Min(alertLevel - defaultSOH, 0);
+            return Math.Max(alertLevel - defaultSOH, 0);
         }
         /// <summary>
         /// The header's replenishment location, when set, overrides the item's default issue

@@ -28,6 +28,8 @@ namespace DrateVex.Model
       // Whether a carton is needed is fixed when the object is built, from the setting at that
       // time.
       needsPacking = ProgramSettings.Instance.ScanPack_UseCartonLabels;
+      // Packs carry no location (<IGNORE>): ScanPackLine checks the stock itself.
+      validatePicksAgainstInventory = false;
     }
 
     /// <summary>
@@ -95,14 +97,13 @@ namespace DrateVex.Model
       // cast the lines into IEnumerable<IPickableLine>s
       IEnumerable<ScanPackLine> lines; 
       // With no category set, all lines are returned. Otherwise the filtered array is cached until
-      // PickCategory changes. The filter compares PickCategory on each line, not the Category
-      // filled in by updateLineCategories.
+      // PickCategory changes. The filter compares the Category filled in by updateLineCategories.
       if (string.IsNullOrEmpty(PickCategory))
         lines = PackLines;
       else
       {
         if (_categoryLines == null)
-          _categoryLines = PackLines.Where(a => a.PickCategory == PickCategory).ToArray();
+          _categoryLines = PackLines.Where(a => a.Category == PickCategory).ToArray();
         lines = _categoryLines;
       }
       var l = lines.Cast<IPickableLine>();

@@ -154,7 +154,7 @@ namespace DrateVex.Model
 				
 				// Available stock is reduced by picks already made for this item across the whole
 				// delivery.
-				var avail = GetItemMaster().GetAvailableInventoryForAPick(pick, ((SalesDeliveryHeader) GetLineOrder()).GetItemPicks(GetLineCode()), GetInventory(), compare);
+				var avail = GetItemMaster().GetAvailableInventoryForAPick(pick, ((ScanPackHeader) GetLineOrder()).GetItemPicks(GetLineCode()), GetInventory(), compare);
 				// Compared in base units, e.g. 2 boxes of 12 is 24.
 				var toPick = GetItemMaster().AdjustNumber(GetItemMaster().GetBaseQty(pick.ItemUnit, pick.Qty));
 				
@@ -170,7 +170,7 @@ namespace DrateVex.Model
 			var mon = new DrateVex.Common.PTimer(this, "_loadPicks");
 			try
 			{
-				return GetLineOrder().GetPickStore().Store.Select<ScanPackPickLines>("HeaderId", SysUniqueId).Cast<IPick>();
+				return GetLineOrder().GetPickStore().Store.Select<ScanPackPickLines>("LineSysId", SysUniqueId).Cast<IPick>();
 			}
 			finally
 			{

@@ -2,13 +2,11 @@
  * Runs put-away: downloads the put-away store, whose header's Initialise loads every line in it,
  * and opens that header on the pick screen. Each line carries the location its stock is in and the
  * location scanned on the pick screen is where it goes (PutAwayLine.AddPick), so the header takes
- * no source location; Putaway_Src_Location only narrows the download to the work held there (""
- * for all of it).
+ * no source location, and the download asks for all the work (as the order lists do).
  */
 using System;
 using System.Linq;
 using DrateVex.Common;
-using DrateVex.Config;
 using DrateVex.Model;
 
 namespace DrateVex.PutAway
@@ -29,7 +27,7 @@ namespace DrateVex.PutAway
             try
             {
                 _parent.ProgressMessage = "Loading data.\n\rPlease wait...";
-                DataComms.DataComms.Instance.GetData(DataStore, ProgramSettings.Instance.Putaway_Src_Location);
+                DataComms.DataComms.Instance.GetData(DataStore);
                 _parent.ProgressMessage = "";
 
                 var order = DbStores.Stores[DataStore].Select<PutAwayHeader>().FirstOrDefault();

@@ -38,7 +38,7 @@ namespace DrateVex.Replenish
                 // the pick form.
                 if (!order.GetLines().Any())
                 {
-                    FormMessage.Info("Nothing to deliver!", 3000);
+                    FormMessage.Info("Nothing to deliver!", 3);
                     return;
                 }
 

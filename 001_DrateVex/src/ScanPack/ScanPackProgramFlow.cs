@@ -66,6 +66,8 @@ namespace DrateVex.ScanPack
                 var frm = new FormPrintLabels();
                 if (frm.Execute(currentOrder) == false)
                     return false;
+                // The new cartons are on the server: the order is downloaded again to see them.
+                currentOrder.RefreshDataStore();
                 if (currentOrder.GetCartons().Any())
                     break;
                 FormMessage.Error("You must have carton labels printed before picking!");

@@ -222,9 +222,8 @@ namespace DrateVex.Transfer
 //-------------------------------------------
                         case State.Confirm:
                             var theTransactions1 = CreateTransactions();
-                            // If CreateTransactions returned null, ToArray here would throw; a
-                            // non-null result is passed on unchanged.
-                            var theTransactions = theTransactions1 ?? theTransactions1.ToArray();
+                            // An array is used as it is; any other sequence is copied once.
+                            var theTransactions = theTransactions1 as TransferPickLine[] ?? theTransactions1.ToArray();
                             // Stays in Confirm after an exception so the user sees the
                             // confirmation again; only a confirm or a decline leaves the loop.
                             while (_state == State.Confirm)

@@ -1,0 +1,153 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using DrateVex.Common;
+using DrateVex.Config;
+using DrateVex.Model;
+using DrateVex.Registration;
+using Xunit;
+using Comms = DrateVex.DataComms.DataComms;
+
+namespace DrateVex.Tests
+{
+    public class StartTests
+    {
+        public StartTests()
+        {
+            TestEnvironment.Server();
+        }
+
+        [Fact]
+        public void StartShowsTheActivationScreenAndCancelEndsTheProgram()
+        {
+            string fingerprint = null;
+            bool closed;
+            using (var ui = new Ui())
+            {
+                ui.On<Utility.frmRegistration>(r =>
+                {
+                    fingerprint = Ui.Field<Label>(r, "lblFingerprint").Text;
+                    Ui.Field<TextBox>(r, "textSerial").Text = "12345678";
+                    Ui.Call(r, "miRegister_Click", r, EventArgs.Empty);
+                    Ui.Call(r, "miCancel_Click", r, EventArgs.Empty);
+                });
+                // what StartApplication makes after the plug-ins are loaded
+                closed = new FormLogin().IsDisposed;
+                Assert.Equal(new[] { "Invalid key entered!" }, ui.Messages);
+            }
+            Assert.True(closed);
+            Assert.StartsWith(DrateVex.Device.DeviceInfo.SerialNumber.Substring(0, 4) + "-", fingerprint);
+            Assert.False(System.IO.File.Exists("/FlashDisk/DrateVex/reg.info"));
+        }
+
+        /// <summary>
+        /// The login screen behind the activation check: made without its constructor, then its
+        /// own InitializeComponent and Populate.
+        /// </summary>
+        static FormLogin LoginScreen()
+        {
+            var f = (FormLogin)FormatterServices.GetUninitializedObject(typeof(FormLogin));
+            typeof(FormBase).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(f, null);
+            Ui.Call(f, "InitializeComponent");
+            f.BarcodeEnabled = ProgramSettings.Instance.AllowScanningEmployeeId;
+            Ui.Field<ListView>(f, "listView1").Activation = ItemActivation.OneClick;
+            Ui.Call(f, "Populate");
+            return f;
+        }
+
+        static void Modules(string modules)
+        {
+            ProgramSettings.Instance.RegistrationModules = modules;
+            ProgramSettings.Instance.HideModules = "";
+            typeof(ProgramSettings).GetField("_m", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ProgramSettings.Instance, DrateVex.Registration.Modules.None);
+        }
+
+        static string[] MenuTexts(FormMenu m) =>
+            Ui.Field<ListView>(m, "listViewMenu1").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+
+        static void Choose(FormMenu m, string text)
+        {
+            var lv = Ui.Field<ListView>(m, "listViewMenu1");
+            lv.FocusedItem = lv.Items.Cast<ListViewItem>().First(i => i.Text == text);
+            Ui.Call(m, "OnItemActivated", lv, EventArgs.Empty);
+        }
+
+        [Fact]
+        public void LoginScreenListsReloadsAndLogsUsersIn()
+        {
+            DbStores.Stores.Delete(DbStores.DataStore.GeneralDbStore);
+            string[] listed = null, reloaded = null, main = null, dispatch = null;
+            string user = null, about = null;
+            using (var ui = new Ui())
+            using (var login = LoginScreen())
+            {
+                ui.On<FormLogin>(f =>
+                {
+                    listed = Ui.Field<ListView>(f, "listView1").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    Ui.Call(f, "button2_Click", f, EventArgs.Empty);
+                    reloaded = Ui.Field<ListView>(f, "listView1").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                    Modules("PickAndPack;ReceivePurchaseOrders");
+                    Ui.Scan(f, "1002");
+                    Ui.Call(f, "button1_Click", f, EventArgs.Empty);
+                })
+                .On<FormMenu>(m =>
+                {
+                    user = Ui.Field<Label>(m, "label1").Text;
+                    main = MenuTexts(m);
+                    Choose(m, "Dispatch");
+                    dispatch = MenuTexts(m);
+                    Choose(m, "Back");
+                    Choose(m, "About");
+                    Choose(m, "Logout");
+                })
+                .On<FormAbout>(a =>
+                {
+                    about = Ui.Field<Label>(a, "lblInfo").Text;
+                    a.Close();
+                })
+                .Yes();
+                ProgramSettings.Instance.AllowScanningEmployeeId = true;
+                login.BarcodeEnabled = true;
+                login.ShowDialog();
+            }
+            Assert.Empty(listed);
+            Assert.Contains("Ben Carter", reloaded);
+            Assert.Equal("Current User: Ben Carter", user);
+            Assert.Equal("Ben Carter", Comms.Instance.CurrentUser);
+            Assert.Equal(new[] { "Dispatch", "Receive", "Logout", "Barcode Test", "About" }, main);
+            Assert.Equal(new[] { "Pick & Pack", "Back" }, dispatch);
+            Assert.Contains(TestEnvironment.ServerUrl, about);
+            Assert.Contains("Ben Carter", about);
+        }
+
+        [Fact]
+        public void SetupSavesTheUrlThatTheNextCallUses()
+        {
+            var good = TestEnvironment.ServerUrl;
+            try
+            {
+                foreach (var url in new[] { "http://127.0.0.1:9/", good })
+                    using (var ui = new Ui())
+                    using (var f = new Config.FormSetup())
+                    {
+                        ui.On<Config.FormSetup>(s =>
+                        {
+                            Ui.Field<TextBox>(s, "tbUrl").Text = url;
+                            Ui.Field<Button>(s, "btnOk").PerformClick();
+                        });
+                        f.ShowDialog();
+                        Assert.Equal(url, (string)new ProgramInfo().GetKey().GetValue("URL"));
+                        if (url != good)
+                            Assert.ThrowsAny<Exception>(() => Comms.Instance.GetData(DbStores.DataStore.GeneralDbStore));
+                    }
+                Comms.Instance.GetData(DbStores.DataStore.GeneralDbStore);
+            }
+            finally
+            {
+                Comms.Instance.Url = good;
+            }
+        }
+    }
+}
