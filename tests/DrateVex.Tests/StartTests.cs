@@ -112,10 +112,12 @@ namespace DrateVex.Tests
                 login.BarcodeEnabled = true;
                 login.ShowDialog();
             }
+            var current = Comms.Instance.CurrentUser;
+            Comms.Instance.SetEmployee("Anna Berg");   // other tests take locks as Ben Carter
             Assert.Empty(listed);
             Assert.Contains("Ben Carter", reloaded);
             Assert.Equal("Current User: Ben Carter", user);
-            Assert.Equal("Ben Carter", Comms.Instance.CurrentUser);
+            Assert.Equal("Ben Carter", current);
             Assert.Equal(new[] { "Dispatch", "Receive", "Logout", "Barcode Test", "About" }, main);
             Assert.Equal(new[] { "Pick & Pack", "Back" }, dispatch);
             Assert.Contains(TestEnvironment.ServerUrl, about);
