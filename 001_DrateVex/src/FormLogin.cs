@@ -9,8 +9,8 @@ namespace DrateVex
 	internal partial class FormLogin : FormBase
 	{
 		/// <summary>
-		/// Stops building the form when the registration check fails; the caller still shows and
-		/// disposes it.
+		/// Stops building the form when the registration check fails, closing it; the caller then
+		/// disposes it without showing it.
 		/// </summary>
 		internal FormLogin()
 		{

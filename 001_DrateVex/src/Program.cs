@@ -70,7 +70,10 @@ namespace DrateVex
 				// Exceptions from the login flow are only logged, so the splash screen stays in
 				// control afterwards.
 				var login = new FormLogin();
-				login.ShowDialog();
+				// A failed activation closes the form in its constructor; under Mono, showing it
+				// then would leave the splash screen unable to end the program.
+				if (!login.IsDisposed)
+					login.ShowDialog();
 				login.Dispose();
 			}
 			catch (Exception ex)

@@ -23,21 +23,32 @@ namespace DrateVex.Tests
         public void StartShowsTheActivationScreenAndCancelEndsTheProgram()
         {
             string fingerprint = null;
-            bool closed;
-            using (var ui = new Ui())
+            string[] messages = null;
+            // the splash and its start handler, as Program.Main joins them; on a thread of its own,
+            // so a program that does not end fails the test instead of hanging it
+            var start = (EventHandler)Delegate.CreateDelegate(typeof(EventHandler),
+                typeof(FormLogin).Assembly.GetType("DrateVex.Program").GetMethod("StartApplication", BindingFlags.Static | BindingFlags.NonPublic));
+            var program = new System.Threading.Thread(() =>
             {
-                ui.On<Utility.frmRegistration>(r =>
+                using (var ui = new Ui())
                 {
-                    fingerprint = Ui.Field<Label>(r, "lblFingerprint").Text;
-                    Ui.Field<TextBox>(r, "textSerial").Text = "12345678";
-                    Ui.Call(r, "miRegister_Click", r, EventArgs.Empty);
-                    Ui.Call(r, "miCancel_Click", r, EventArgs.Empty);
-                });
-                // what StartApplication makes after the plug-ins are loaded
-                closed = new FormLogin().IsDisposed;
-                Assert.Equal(new[] { "Invalid key entered!" }, ui.Messages);
-            }
-            Assert.True(closed);
+                    ui.On<Utility.frmRegistration>(r =>
+                    {
+                        fingerprint = Ui.Field<Label>(r, "lblFingerprint").Text;
+                        Ui.Field<TextBox>(r, "textSerial").Text = "12345678";
+                        Ui.Call(r, "miRegister_Click", r, EventArgs.Empty);
+                        Ui.Call(r, "miCancel_Click", r, EventArgs.Empty);
+                    });
+                    var splash = new FormSplash();
+                    splash.OnStartApplication += start;
+                    Application.Run(splash);
+                    messages = ui.Messages.ToArray();
+                }
+            }) { IsBackground = true };
+            program.SetApartmentState(System.Threading.ApartmentState.STA);
+            program.Start();
+            Assert.True(program.Join(60000), "the program did not end");
+            Assert.Equal(new[] { "Invalid key entered!" }, messages);
             Assert.StartsWith(DrateVex.Device.DeviceInfo.SerialNumber.Substring(0, 4) + "-", fingerprint);
             Assert.False(System.IO.File.Exists("/FlashDisk/DrateVex/reg.info"));
         }
