@@ -133,6 +133,8 @@ namespace DrateVex.Tests
             Assert.Equal(new[] { "Pick & Pack", "Back" }, dispatch);
             Assert.Contains(TestEnvironment.ServerUrl, about);
             Assert.Contains("Ben Carter", about);
+            // the settings the login brought are kept for the next start
+            Assert.Contains("Token=" + ProgramSettings.Instance.Token + "\n", System.IO.File.ReadAllText(new ProgramInfo().IniFile).Replace("\r", ""));
         }
 
         [Fact]
