@@ -1,6 +1,6 @@
 // Stands in for the warehouse server: answers the SOAP 1.1 calls of the app's proxy
 // (DrateVex.localhost.DrateVex, namespace http://tempuri.org/) over HttpListener, one request at a time.
-// Usage: mono DrateVexServer.exe [prefix] [dataDir]
+// Usage: mono DrateVexServer.exe [prefix] [dataDir] [pid: ends when that process has ended]
 using System;
 using System.Linq;
 using System.Net;
@@ -23,8 +23,18 @@ namespace DrateVexServer
             listener.Prefixes.Add(prefix);
             listener.Start();
             Console.WriteLine("listening on " + prefix);
+            if (args.Length > 2)
+                new System.Threading.Thread(() => WaitForExit(int.Parse(args[2]))) { IsBackground = true }.Start();
             while (true)
                 Handle(listener.GetContext());
+        }
+
+        /// <summary>Ends this server once the process pid has ended (Linux: its /proc entry is gone).</summary>
+        static void WaitForExit(int pid)
+        {
+            while (System.IO.Directory.Exists("/proc/" + pid))
+                System.Threading.Thread.Sleep(1000);
+            Environment.Exit(0);
         }
 
         static void Handle(HttpListenerContext c)

@@ -86,9 +86,8 @@ namespace DrateVex.Tests
             ServerData = Path.Combine(Path.GetTempPath(), "dratevex-server-" + port);
             Directory.CreateDirectory(ServerData);
             _server = Process.Start(new ProcessStartInfo("mono",
-                "\"" + ServerExe + "\" " + ServerUrl + " \"" + ServerData + "\"")
+                "\"" + ServerExe + "\" " + ServerUrl + " \"" + ServerData + "\" " + Process.GetCurrentProcess().Id)
             { UseShellExecute = false, RedirectStandardOutput = true });
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => { try { _server.Kill(); } catch { } };
             if (!(_server.StandardOutput.ReadLine() ?? "").StartsWith("listening"))
                 throw new Exception("server stand-in did not start");
             DataComms.DataComms.Instance.Url = ServerUrl;
