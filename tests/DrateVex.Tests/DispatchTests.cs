@@ -22,9 +22,7 @@ namespace DrateVex.Tests
 
         public DispatchTests()
         {
-            TestEnvironment.Server();
-            Comms.Instance.GetData(DbStores.DataStore.GeneralDbStore);
-            LocationHelper.ResetLocationCache();
+            TestEnvironment.Warehouse();
             Comms.Instance.SetEmployee("Anna Berg");
             _settings = ProgramSettings.Instance.SaveToString();
         }

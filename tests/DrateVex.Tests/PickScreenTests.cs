@@ -14,9 +14,7 @@ namespace DrateVex.Tests
     {
         public PickScreenTests()
         {
-            TestEnvironment.Server();
-            Comms.Instance.GetData(DbStores.DataStore.GeneralDbStore);
-            LocationHelper.ResetLocationCache();
+            TestEnvironment.Warehouse();
         }
 
         [Fact]

@@ -17,9 +17,7 @@ namespace DrateVex.Tests
     {
         public ReceiveTests()
         {
-            TestEnvironment.Server();
-            Comms.Instance.GetData(DbStores.DataStore.GeneralDbStore);
-            LocationHelper.ResetLocationCache();
+            TestEnvironment.Warehouse();
         }
 
         static void Enter(FormPickItemDetails d, string qty)

@@ -15,9 +15,7 @@ namespace DrateVex.Tests
     {
         public ReplenishTests()
         {
-            TestEnvironment.Server();
-            Comms.Instance.GetData(DbStores.DataStore.GeneralDbStore);
-            LocationHelper.ResetLocationCache();
+            TestEnvironment.Warehouse();
             ProgramSettings.Instance.BarcodeTranslation = 0;
             ProgramSettings.Instance.Replenish_Location = "MAIN:TROLLEY";
         }

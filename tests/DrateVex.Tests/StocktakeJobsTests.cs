@@ -14,9 +14,7 @@ namespace DrateVex.Tests
     {
         public StocktakeJobsTests()
         {
-            TestEnvironment.Server();
-            Comms.Instance.GetData(DbStores.DataStore.GeneralDbStore);
-            LocationHelper.ResetLocationCache();
+            TestEnvironment.Warehouse();
             ProgramSettings.Instance.BarcodeTranslation = 0;
         }
 

@@ -92,5 +92,16 @@ namespace DrateVex.Tests
                 throw new Exception("server stand-in did not start");
             DataComms.DataComms.Instance.Url = ServerUrl;
         }
+
+        /// <summary>
+        /// The server, with the general store (users, locations) downloaded from it as a login
+        /// would, and the location cache read again from it.
+        /// </summary>
+        internal static void Warehouse()
+        {
+            Server();
+            DataComms.DataComms.Instance.GetData(Model.DbStores.DataStore.GeneralDbStore);
+            Model.LocationHelper.ResetLocationCache();
+        }
     }
 }

@@ -16,9 +16,7 @@ namespace DrateVex.Tests
     {
         public TransferTests()
         {
-            TestEnvironment.Server();
-            Comms.Instance.GetData(DbStores.DataStore.GeneralDbStore);
-            LocationHelper.ResetLocationCache();
+            TestEnvironment.Warehouse();
             ProgramSettings.Instance.BarcodeTranslation = 0;
             ProgramSettings.Instance.Transfer_Src_Location = ProgramSettings.Instance.Transfer_Dst_Location = "<ORDER>";
             ProgramSettings.Instance.Transfer_Src_DefaultQty = ProgramSettings.Instance.Transfer_Dst_DefaultQty = "1";
