@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Casio imager API (Calib.IMGLibNet): the imager reports present, and a decode is
  * a line appended to the scan file named by DRATEVEX_SCAN_FILE (default /tmp/drateVex-scan.txt)
- * while the reader is open: the barcode, optionally followed by a tab and a symbology code.
+ * while the program runs: the barcode, optionally followed by a tab and a symbology code.
  */
 using System;
 using System.IO;
@@ -15,15 +15,41 @@ namespace Calib.IMGLibNet
         private static readonly string ScanFile =
             Environment.GetEnvironmentVariable("DRATEVEX_SCAN_FILE") ?? "/tmp/drateVex-scan.txt";
         private static readonly ManualResetEvent Stop = new ManualResetEvent(false);
-        private static long _read;
+        private static readonly object FileLock = new object();
+        private static long _read = -1;
 
         /// <summary>
-        /// Opens the reader: only lines appended from now on are decodes.
+        /// Opens the reader. The first call of a run (the handheld stand-in's, at start) marks where
+        /// the run's decodes begin, so lines written before it are skipped; later calls (002 opens
+        /// the reader on its first scan) keep the place, so every line appended while the program
+        /// runs is decoded once, the first included.
         /// </summary>
         public static int IMGInit()
         {
-            _read = File.Exists(ScanFile) ? new FileInfo(ScanFile).Length : 0;
+            lock (FileLock)
+                if (_read < 0)
+                    _read = File.Exists(ScanFile) ? new FileInfo(ScanFile).Length : 0;
             return 0;
+        }
+
+        /// <summary>
+        /// Stand-in only, for the handheld stand-in's trigger: where the next whole unread line of
+        /// the scan file ends, or -1 when none waits.
+        /// </summary>
+        public static long NextLineEnd()
+        {
+            long end;
+            NextLine(false, out end);
+            return end;
+        }
+
+        /// <summary>
+        /// Stand-in only: drops the next whole unread line, a barcode that no scan read.
+        /// </summary>
+        public static void SkipLine()
+        {
+            long end;
+            NextLine(true, out end);
         }
 
         public static int IMGLoadConfigFile(string fileName) { return 0; }
@@ -56,7 +82,8 @@ namespace Calib.IMGLibNet
             DateTime until = DateTime.UtcNow.AddMilliseconds(ms);
             do
             {
-                string line = ReadLine();
+                long end;
+                string line = NextLine(true, out end);
                 if (line != null)
                 {
                     string[] parts = line.Split('\t');
@@ -68,26 +95,36 @@ namespace Calib.IMGLibNet
             return -1;
         }
 
-        private static string ReadLine()
+        /// <summary>
+        /// The next whole unread line of the scan file and where it ends (-1 and null when none
+        /// waits); take marks it read.
+        /// </summary>
+        private static string NextLine(bool take, out long end)
         {
-            if (!File.Exists(ScanFile))
-                return null;
-            using (var file = new FileStream(ScanFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+            end = -1;
+            lock (FileLock)
             {
-                // A file cut shorter than what was read is read again from its start.
-                if (_read > file.Length)
-                    _read = 0;
-                file.Position = _read;
-                var bytes = new MemoryStream();
-                int b;
-                while ((b = file.ReadByte()) >= 0)
+                if (!File.Exists(ScanFile))
+                    return null;
+                using (var file = new FileStream(ScanFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
-                    if (b == '\n')
+                    // A file cut shorter than what was read is read again from its start.
+                    if (_read > file.Length)
+                        _read = 0;
+                    file.Position = _read;
+                    var bytes = new MemoryStream();
+                    int b;
+                    while ((b = file.ReadByte()) >= 0)
                     {
-                        _read = file.Position;
-                        return Encoding.UTF8.GetString(bytes.ToArray()).TrimEnd('\r');
+                        if (b == '\n')
+                        {
+                            end = file.Position;
+                            if (take)
+                                _read = end;
+                            return Encoding.UTF8.GetString(bytes.ToArray()).TrimEnd('\r');
+                        }
+                        bytes.WriteByte((byte)b);
                     }
-                    bytes.WriteByte((byte)b);
                 }
             }
             return null;

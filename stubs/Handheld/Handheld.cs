@@ -1,7 +1,8 @@
 /*
  * Stand-in for the handheld's device plugin: this machine as the device. The serial number is this
  * machine's /etc/machine-id, data lives under the device's \FlashDisk, the screen and beeper do
- * nothing, the power is on mains and the keyboard is a full one.
+ * nothing, the power is on mains and the keyboard is a full one. Making it starts the scan trigger
+ * (Trigger.cs).
  */
 using System;
 using System.IO;
@@ -11,6 +12,11 @@ namespace Handheld
 {
     public class HandheldDevice : IDeviceInfo, IScreen, IBeeper, IPowerInfo, IKeypad
     {
+        public HandheldDevice()
+        {
+            Trigger.Start();
+        }
+
         public string SerialNumber
         {
             get { return File.ReadAllText("/etc/machine-id").Trim().ToUpperInvariant(); }

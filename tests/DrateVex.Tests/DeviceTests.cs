@@ -43,32 +43,27 @@ namespace DrateVex.Tests
         }
 
         [Fact]
-        public void BarcodeTestShowsTheScannedCodeOnlyForScanKeys()
+        public void BarcodeTestShowsALineAppendedToTheScanFileOnce()
         {
-            string afterF1 = null;
+            string shown = null;
             using (var ui = new Ui())
             using (var f = new FormBarcode())
             {
                 ui.On<FormBarcode>(form =>
                 {
-                    Ui.Call(form, "OnKeyDown", new KeyEventArgs(Keys.F1));
+                    var barcode = Ui.Field<Label>(form, "lblBarcode");
                     File.AppendAllText(ScanFile, "1\u001D23\0\tj\n");
-                    Ui.WaitFor(() => false, 1500, () =>
+                    Ui.WaitFor(() => barcode.Text == "123", 15000, () =>
                     {
-                        afterF1 = Ui.Field<Label>(form, "lblBarcode").Text;
-                        Ui.Call(form, "OnKeyUp", new KeyEventArgs(Keys.F1));
-                        Ui.Call(form, "OnKeyDown", new KeyEventArgs(Keys.F20));
-                        Ui.WaitFor(() => Ui.Field<Label>(form, "lblBarcode").Text == "123", 15000, () =>
-                        {
-                            Ui.Call(form, "OnKeyUp", new KeyEventArgs(Keys.F20));
-                            form.Close();
-                        });
+                        shown = barcode.Text;
+                        barcode.Text = "";
+                        Ui.WaitFor(() => false, 2500, form.Close);
                     });
                 });
                 f.ShowDialog();
 
-                Assert.NotEqual("123", afterF1);
-                Assert.Equal("123", Ui.Field<Label>(f, "lblBarcode").Text);
+                Assert.Equal("123", shown);
+                Assert.Equal("", Ui.Field<Label>(f, "lblBarcode").Text);
                 Assert.Equal("3", Ui.Field<Label>(f, "lblBarcodeLen").Text);
                 Assert.StartsWith("j", Ui.Field<Label>(f, "lblSymbology").Text);
             }
