@@ -129,6 +129,7 @@ namespace DrateVex
 			this.listView1.FullRowSelect = true;
 			this.listView1.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
 			this.listView1.Location = new System.Drawing.Point(0, 40);
+			this.listView1.MultiSelect = false;
 			this.listView1.Name = "listView1";
 			this.listView1.Size = new System.Drawing.Size(253, 254);
 			this.listView1.TabIndex = 3;

@@ -90,7 +90,7 @@ namespace DrateVex.Tests
         {
             DbStores.Stores.Delete(DbStores.DataStore.GeneralDbStore);
             string[] listed = null, reloaded = null, main = null, dispatch = null;
-            string user = null, about = null;
+            string user = null, about = null, next = null;
             using (var ui = new Ui())
             using (var login = LoginScreen())
             {
@@ -101,6 +101,8 @@ namespace DrateVex.Tests
                     reloaded = Ui.Field<ListView>(f, "listView1").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
                     Modules("PickAndPack;ReceivePurchaseOrders");
                     Ui.Scan(f, "1002");
+                    // after the logout, another user's badge
+                    Ui.Scan(f, "1001");
                     Ui.Call(f, "button1_Click", f, EventArgs.Empty);
                 })
                 .On<FormMenu>(m =>
@@ -118,6 +120,11 @@ namespace DrateVex.Tests
                     about = Ui.Field<Label>(a, "lblInfo").Text;
                     a.Close();
                 })
+                .On<FormMenu>(m =>
+                {
+                    next = Ui.Field<Label>(m, "label1").Text;
+                    Choose(m, "Logout");
+                })
                 .Yes();
                 ProgramSettings.Instance.AllowScanningEmployeeId = true;
                 login.BarcodeEnabled = true;
@@ -128,7 +135,8 @@ namespace DrateVex.Tests
             Assert.Empty(listed);
             Assert.Contains("Ben Carter", reloaded);
             Assert.Equal("Current User: Ben Carter", user);
-            Assert.Equal("Ben Carter", current);
+            Assert.Equal("Current User: Anna Berg", next);
+            Assert.Equal("Anna Berg", current);
             Assert.Equal(new[] { "Dispatch", "Receive", "Logout", "Barcode Test", "About" }, main);
             Assert.Equal(new[] { "Pick & Pack", "Back" }, dispatch);
             Assert.Contains(TestEnvironment.ServerUrl, about);
