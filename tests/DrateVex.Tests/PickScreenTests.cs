@@ -94,10 +94,10 @@ namespace DrateVex.Tests
             var order = Delivery();
             var widget = Line(order, "WIDGET");
 
-            // over-pick: refused only when the configuration rejects over-picks
-            order.GetUiConfiguration().AllowOverPick = OverPickMode.NotAllowed;
-            Assert.Throws<OverPickedException>(() => widget.IsValidPick(Pick(widget, 3, "A-01-01")));
+            // over-pick: raised, for the screens to ask or refuse, unless the configuration allows it
             order.GetUiConfiguration().AllowOverPick = OverPickMode.Prompt;
+            Assert.Throws<OverPickedException>(() => widget.IsValidPick(Pick(widget, 3, "A-01-01")));
+            order.GetUiConfiguration().AllowOverPick = OverPickMode.Allow;
             widget.IsValidPick(Pick(widget, 3, "A-01-01"));
 
             // every attribute the item tracks is asked for

@@ -75,6 +75,46 @@ namespace DrateVex.Tests
             Assert.Equal(new[] { "GADGET 6" }, offered);
         }
 
+        [Fact]
+        public void ReceivingMoreThanOrderedAsks()
+        {
+            double declined = -1, refused = -1, kept = -1, more = 0;
+            string prompt = null;
+            using (var ui = new Ui())
+            using (var parent = new FormBase())
+            {
+                ui.On<FormSelect>(f => Ui.Scan(f, "PO1001"))
+                .On<FormPickLines>(p =>
+                {
+                    var order = Ui.Field<IPickableOrder>(p, "_order");
+                    var line = order.GetLines().Single(l => l.GetLineCode() == "GADGET");
+                    prompt = order.GetMessage(OrderMessage.PromptToAllowOverpick);
+                    more = line.GetQtyRequired() + 1;
+                    Ui.Scan(p, "RECEIVING");
+                    ui.On<FormPickItemDetails>(d => { Enter(d, more.ToString()); d.Close(); }).No();
+                    Ui.Scan(p, "9300000000028");
+                    declined = line.GetQtyPicked();
+                    order.GetUiConfiguration().AllowOverPick = OverPickMode.NotAllowed;
+                    ui.On<FormPickItemDetails>(d => { Enter(d, more.ToString()); d.Close(); });
+                    Ui.Scan(p, "9300000000028");
+                    refused = line.GetQtyPicked();
+                    order.GetUiConfiguration().AllowOverPick = OverPickMode.Prompt;
+                    ui.On<FormPickItemDetails>(d => Enter(d, more.ToString())).Yes();
+                    Ui.Scan(p, "9300000000028");
+                    kept = line.GetQtyPicked();
+                    Ui.Call(line, "ResetPickings");
+                    ui.On<FormSelect>(f => f.Close());
+                    p.Close();
+                });
+                new ReceivalProgramFlow(parent).Execute();
+                Assert.True(ui.Done, string.Join("|", ui.Messages));
+                Assert.Equal(new[] { prompt, new OverPickedException().Message, prompt }, ui.Messages);
+            }
+            Assert.Equal(0, declined);
+            Assert.Equal(0, refused);
+            Assert.Equal(more, kept);
+        }
+
         /// <summary>
         /// Opens PO1002 through the flow with these settings; returns the receipt a line starts
         /// with ("W:L qty"), or null when the pick screen did not open.

@@ -134,10 +134,12 @@ namespace DrateVex.Tests
                       Ui.Call(f, "btnSubmit_Click", f, System.EventArgs.Empty);
                   })
                   .On<FormSelect>(f => Task(f, "FINISH"))
+                  .Yes()   // a new line requires nothing, so its pick is an over-pick, and asked
                   .On<FormSelect>(f => Task(f, "ASSEMBLY"));
                 new JobsProgramFlow().Execute();
                 var inUse = "This order/category is already in use by Ben Carter\nContinue?";
-                Assert.Equal(new[] { inUse, inUse, "Order submitted successfully. Please select a new order." }, ui.Messages);
+                var overPick = new JobHeader().GetMessage(OrderMessage.PromptToAllowOverpick);
+                Assert.Equal(new[] { inUse, inUse, overPick, "Order submitted successfully. Please select a new order." }, ui.Messages);
             }
             var lines = JobLines();
             Assert.Equal(finishLines + 1, lines.Count(l => l.TaskName == "FINISH" && l.LineCode == "WIDGET" && l.TotalIssuedQty == 1));

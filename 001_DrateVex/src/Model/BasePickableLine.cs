@@ -163,9 +163,11 @@ namespace DrateVex.Model
 
             im.ValidatePick(pick, opt);
 
-            // With AllowOverPick at 0, adding this pick must not take the total above the required
-            // quantity. For example, required 10 with 8 picked rejects a pick of base quantity 3.
-            if (o.GetUiConfiguration().AllowOverPick == 0 // not tolerate over pick
+            // Unless AllowOverPick lets an over-pick through silently (OverPickMode.Allow), a pick
+            // that takes the total above the required quantity raises OverPickedException, which
+            // the screens answer by asking (Prompt) or refusing. For example, required 10 with 8
+            // picked raises on a pick of base quantity 3.
+            if (o.GetUiConfiguration().AllowOverPick != OverPickMode.Allow // not tolerate over pick
                 &&
                 ItemMaster.IsMore(im.GetBaseQty(pick) + GetQtyPicked(), GetQtyRequired())) // and over picking!
             {

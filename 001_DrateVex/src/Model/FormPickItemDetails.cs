@@ -1162,6 +1162,10 @@ namespace DrateVex.Model
                     needMoreDataException.NeededFields.Insert(0, "location");
                 }
             }
+            catch (OverPickedException)
+            {
+                // Left to AddPick, which asks, allows or refuses as AllowOverPick says.
+            }
 
             if (needMoreDataException.NeededFields.Count > 0)
             {
