@@ -17,10 +17,29 @@ namespace DrateVex.Tests
             TestEnvironment.Warehouse();
         }
 
+        /// <summary>Adjusts a scanned item's stock at a location by qty from the menu's screen.</summary>
+        static void Adjust(Ui ui, string barcode, string location, string qty)
+        {
+            ui.On<FormSelectItem>(f => Ui.Scan(f, barcode))
+              .On<FormPickItemDetails>(f =>
+              {
+                  Ui.Scan(f, location);
+                  Ui.Field<TextBox>(f, "tbQty").Text = qty;
+                  Ui.Field<Control>(f, "btnSelect").Select();
+                  Ui.Call(f, "btnSelect_Click", f, System.EventArgs.Empty);
+              })
+              .Yes();
+            using (var f = new FormSelectItem())
+                f.ShowDialog();
+        }
+
         [Fact]
         public void AdjustStockFromTheMenuChangesTheServersStock()
         {
             var before = TestEnvironment.Stock("GADGET", "MAIN:B-01-02");
+            var widgets = TestEnvironment.Stock("WIDGET", "MAIN:B-01-01");
+            var nuts = TestEnvironment.Stock("NUT", "MAIN:B-01-02");
+            Assert.Equal(0, TestEnvironment.Stock("NUT", "MAIN:STAGING"));
             string notFound = null;
             using (var ui = new Ui())
             {
@@ -28,23 +47,24 @@ namespace DrateVex.Tests
                 {
                     Ui.Scan(f, "NO-SUCH-ITEM");
                     notFound = Ui.Field<Label>(f, "lblResult").Text;
-                    Ui.Scan(f, "9300000000028");
-                })
-                .On<FormPickItemDetails>(f =>
-                {
-                    Ui.Scan(f, "B-01-02");
-                    Ui.Field<TextBox>(f, "tbQty").Text = "-2";
-                    Ui.Field<Control>(f, "btnSelect").Select();
-                    Ui.Call(f, "btnSelect_Click", f, System.EventArgs.Empty);
-                })
-                .Yes();
+                    f.Close();
+                });
                 using (var f = new FormSelectItem())
                     f.ShowDialog();
+                Adjust(ui, "9300000000028", "B-01-02", "-2");
+                // a carton barcode adjusts in cartons of 12
+                Adjust(ui, "19300000000018", "B-01-01", "-1");
+                // an addition is not limited by the stock at the location, nor needs any there
+                Adjust(ui, "9300000000073", "B-01-02", (nuts + 10).ToString());
+                Adjust(ui, "9300000000073", "STAGING", "3");
 
                 Assert.StartsWith("Item not found!", notFound);
-                Assert.Contains("Item updated\nsuccessfully!", ui.Messages);
+                Assert.Equal(4, ui.Messages.Count(m => m == "Item updated\nsuccessfully!"));
             }
             Assert.Equal(before - 2, TestEnvironment.Stock("GADGET", "MAIN:B-01-02"));
+            Assert.Equal(widgets - 12, TestEnvironment.Stock("WIDGET", "MAIN:B-01-01"));
+            Assert.Equal(2 * nuts + 10, TestEnvironment.Stock("NUT", "MAIN:B-01-02"));
+            Assert.Equal(3, TestEnvironment.Stock("NUT", "MAIN:STAGING"));
         }
     
         /// <summary>

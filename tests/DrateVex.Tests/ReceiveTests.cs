@@ -172,11 +172,19 @@ namespace DrateVex.Tests
             var from = TestEnvironment.Stock("GADGET", "MAIN:RECEIVING");
             var to = TestEnvironment.Stock("GADGET", "MAIN:B-01-01");
             var work = Work();
+            // put-away work of a serial-tracked item, as a receipt of DRILL SN2303 leaves it
+            using (var db = new ModelDataStore(Path.Combine(TestEnvironment.ServerData, "master.db")))
+            {
+                db.AddEntities();
+                db.Insert(new PutAwayLine { SysUniqueId = 2303, ItemCode = "DRILL", WarehouseCode = "MAIN", LocationCode = "RECEIVING", InventoryUnit = "EA", InventoryQty = 1, SerialNo = "SN2303" });
+            }
+            string serial = null;
             using (var ui = new Ui())
             using (var parent = new FormBase())
             {
                 ui.On<FormPickLines>(p =>
                 {
+                    serial = Ui.Field<IPickableOrder>(p, "_order").GetLines().Single(l => l.GetLineCode() == "DRILL").CreatePick().SerialNo;
                     Ui.Scan(p, "B-01-01");
                     Ui.Scan(p, "9300000000028");
                     Submit(p);
@@ -189,6 +197,7 @@ namespace DrateVex.Tests
             Assert.Equal(from - 3, TestEnvironment.Stock("GADGET", "MAIN:RECEIVING"));
             Assert.Equal(to + 3, TestEnvironment.Stock("GADGET", "MAIN:B-01-01"));
             Assert.Equal(work - 3, Work());
+            Assert.Equal("SN2303", serial);
         }
 
         [Fact]

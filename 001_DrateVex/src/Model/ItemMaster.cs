@@ -300,7 +300,8 @@ namespace DrateVex.Model
 
         /// <summary>
         /// The lookup order is an exact barcode-table hit, then the primary key, then the
-        /// ItemBarcode column. The first hit wins, and bi is always left null here.
+        /// ItemBarcode column. The first hit wins; bi is the barcode-table row (its unit, batch and
+        /// other attributes seed the pick), or null when the hit is not in that table.
         /// </summary>
         internal static ItemMaster Find(DbStores.DataStore store, string barcode, out IBarcodeInfo bi)
         {
@@ -309,6 +310,7 @@ namespace DrateVex.Model
             var exactBarcode = DbStores.Stores[store].Select<ItemBarCodes>("ItemBarCode", barcode, true).FirstOrDefault();
             if (exactBarcode != null)
             {
+                bi = exactBarcode;
                 var r = Load(store, exactBarcode.ItemCode);
                 return r;
             }

@@ -176,9 +176,8 @@ namespace DrateVex.Model
 			pick.ExpiryDate   = ExpiryDate;
 			pick.ItemColour   = ItemColour;
 			pick.RevisionNo   = RevisionNo;
-			// Assigns the serial to itself, so it keeps whatever the base CreatePick set from the
-			// barcode.
-			pick.SerialNo     = pick.SerialNo;
+			// The put-away line is for this serial, so the pick carries it.
+			pick.SerialNo     = SerialNo;
 			pick.ItemUnit     = InventoryUnit;
 			
 			// Location is set before quantity so the quantity default is applied to a pick that

@@ -32,6 +32,31 @@ namespace DrateVex.Model
         }
 
         /// <summary>
+        /// An adjustment is not a pick from stock: a reduction is checked as a pick, against the
+        /// stock at its location, but an addition is not limited by that stock; it takes the
+        /// item's own checks (batch, expiry, serial and the rest) and a quantity.
+        /// </summary>
+        public override void IsValidPick(IPick pick)
+        {
+            if (pick.Qty < 0)
+            {
+                base.IsValidPick(pick);
+                return;
+            }
+            GetItemMaster().ValidatePick(pick, ItemMaster.ValidationOption.None);
+            if (GetItemMaster().AdjustNumber(pick.Qty) == 0)
+                throw new NeedMoreDataException() { NeededFields = { "Quantity" } };
+        }
+
+        /// <summary>
+        /// Stock can be added where the item has none, so every known location is offered.
+        /// </summary>
+        public override IEnumerable<LocationMaster> GetPickLocations()
+        {
+            return LocationHelper.Locations;
+        }
+
+        /// <summary>
         /// StockAdjustHelper stores the pick itself once the user confirms, so a negative
         /// quantity is an adjustment down, not a removal of earlier picks.
         /// </summary>
