@@ -65,7 +65,8 @@ namespace DrateVex.Tests
 
         static double Stock(string item, string location) => TestEnvironment.Stock(item, "MAIN:" + location);
 
-        static double[] Stocks() => new[] { Stock("BOLT", "B-01-02"), Stock("BOLT", "A-01-01"), Stock("NUT", "B-01-02"), Stock("NUT", "B-01-01") };
+        static double[] Stocks() => new[] { Stock("BOLT", "B-01-02"), Stock("BOLT", "A-01-01"), Stock("NUT", "B-01-02"), Stock("NUT", "B-01-01"),
+            Stock("BOLT", "A-01-02"), Stock("NUT", "A-01-02") };
 
         static void Tap(Form f, string list, int row, string handler)
         {
@@ -94,22 +95,25 @@ namespace DrateVex.Tests
                     Ui.Scan(f, Bolt);
                     Ui.Scan(f, Nut);
                     Choose(ui, 2); // Finish Picking
+                    Choose(ui, 0); // All to one location, declined, then back to the menu
+                    ui.On<FormSelectLocation>(l => Ui.Scan(l, "A-01-02"))
+                    .On<FormConfirmList>(c => Ui.Field<Button>(c, "btnBack").PerformClick())
+                    .On<FormPickLines>(p =>
+                    {
+                        declined = Stocks();
+                        p.Close();
+                    });
                     Choose(ui, 1); // Multiple Locations
                     ui.On<FormPickLines>(p =>
                     {
                         foreach (var code in new[] { "B-01-02", Bolt, "A-01-01", Bolt, "B-01-01", Nut })
                             Ui.Scan(p, code);
-                    })
-                    .On<FormConfirmList>(c =>
-                    {
-                        confirmRows = Ui.Field<ListView>(c, "lvRows").Items.Count;
-                        Ui.Field<Button>(c, "btnBack").PerformClick();
-                    })
-                    .On<FormPickLines>(p =>
-                    {
-                        declined = Stocks();
                         Choose(ui, 2); // Done
-                        ui.On<FormConfirmList>(c => Ui.Field<Button>(c, "btnConfirm").PerformClick());
+                        ui.On<FormConfirmList>(c =>
+                        {
+                            confirmRows = Ui.Field<ListView>(c, "lvRows").Items.Count;
+                            Ui.Field<Button>(c, "btnConfirm").PerformClick();
+                        });
                         Ui.Call(p, "menu_Click", p, EventArgs.Empty);
                     });
                     Ui.Call(f, "menu_Click", f, EventArgs.Empty);
@@ -121,7 +125,7 @@ namespace DrateVex.Tests
             }
             Assert.Equal(2, confirmRows);
             Assert.Equal(before, declined);
-            Assert.Equal(new[] { before[0] - 1, before[1] + 1, before[2] - 1, before[3] + 1 }, Stocks());
+            Assert.Equal(new[] { before[0] - 1, before[1] + 1, before[2] - 1, before[3] + 1, before[4], before[5] }, Stocks());
         }
 
         [Fact]

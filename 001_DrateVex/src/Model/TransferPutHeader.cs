@@ -73,8 +73,13 @@ namespace DrateVex.Model
             return this._inventory.Where(i => i.ItemCode == itemCode);
         }
 
+        /// <summary>
+        /// Clears this put-away's own records from the store it shares with the transfer picks,
+        /// which stay.
+        /// </summary>
         public override void ResetPickings()
         {
+            GetPickStore().Store.Delete<TransferPickLine>("OrderNumber", this.GetOrderNumber());
         }
 
         /// <summary>
