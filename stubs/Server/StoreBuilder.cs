@@ -75,7 +75,8 @@ namespace DrateVexServer
                     }
                     break;
                 case DbStores.DataStore.ConsolidationDbStore:
-                    foreach (var h in Orders<ConsolidationHeader>(arg, h => true))
+                    // The model has no header status: an order with no line left to move is done.
+                    foreach (var h in Orders<ConsolidationHeader>(arg, h => _m.Select<ConsolidationLines>("OrderNumber", h.OrderNumber, false).Any(l => l.RequiredQty > 0)))
                         Items(Copy<ConsolidationLines>(l => l.RequiredQty > 0, F("OrderNumber", h.OrderNumber)).Select(l => l.LineCode));
                     break;
                 case DbStores.DataStore.TransferDbStore:

@@ -243,11 +243,16 @@ namespace DrateVex.Tests
                 {
                     foreach (var n in Enumerable.Range(0, 4))
                         Ui.Scan(p, Widget);
+                    Ui.Scan(p, Gadget);
+                    Ui.Scan(p, Gadget);
                     Ui.Call(p, "btnSubmit_Click", p, EventArgs.Empty);
                 });
                 new ConsolidationProgramFlow(null).Execute();
                 Assert.True(ui.Done);
             }
+            // every line moved: the next download no longer lists the order
+            Comms.Instance.GetData(DbStores.DataStore.ConsolidationDbStore);
+            Assert.DoesNotContain(DbStores.Stores[DbStores.DataStore.ConsolidationDbStore].Select<ConsolidationHeader>(), h => h.OrderNumber == "CO7001");
             Assert.Equal(from - 4, TestEnvironment.Stock("WIDGET", "MAIN:A-01-01"));
             Assert.Equal(to + 4, TestEnvironment.Stock("WIDGET", "MAIN:STAGING"));
         }
