@@ -19,6 +19,7 @@ namespace Handheld
         private const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101;
         private static readonly MethodInfo WndProc =
             typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic);
+        private static readonly object StartLock = new object();
         private static Thread _watcher;
 
         /// <summary>
@@ -27,7 +28,7 @@ namespace Handheld
         /// </summary>
         internal static void Start()
         {
-            lock (WndProc)
+            lock (StartLock)
             {
                 if (_watcher != null)
                     return;
