@@ -48,8 +48,7 @@ namespace Calib.IMGLibNet
         /// </summary>
         public static void SkipLine()
         {
-            long end;
-            NextLine(true, out end);
+            NextLine(true, out _);
         }
 
         public static int IMGLoadConfigFile(string fileName) { return 0; }
@@ -82,8 +81,7 @@ namespace Calib.IMGLibNet
             DateTime until = DateTime.UtcNow.AddMilliseconds(ms);
             do
             {
-                long end;
-                string line = NextLine(true, out end);
+                string line = NextLine(true, out _);
                 if (line != null)
                 {
                     string[] parts = line.Split('\t');

@@ -102,7 +102,7 @@ namespace DrateVex.Tests
                     ui.On<FormPickItemDetails>(d => Enter(d, more.ToString())).Yes();
                     Ui.Scan(p, "9300000000028");
                     kept = line.GetQtyPicked();
-                    Ui.Call(line, "ResetPickings");
+                    line.ResetPickings();
                     ui.On<FormSelect>(f => f.Close());
                     p.Close();
                 });

@@ -43,8 +43,9 @@ namespace DrateVex.Model
                 base.IsValidPick(pick);
                 return;
             }
-            GetItemMaster().ValidatePick(pick, ItemMaster.ValidationOption.None);
-            if (GetItemMaster().AdjustNumber(pick.Qty) == 0)
+            var im = GetItemMaster();
+            im.ValidatePick(pick, ItemMaster.ValidationOption.None);
+            if (im.AdjustNumber(pick.Qty) == 0)
                 throw new NeedMoreDataException() { NeededFields = { "Quantity" } };
         }
 
