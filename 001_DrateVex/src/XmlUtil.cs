@@ -37,9 +37,8 @@ internal class XmlUtil
         {
             MemoryStream memoryStream = new MemoryStream();
             XmlSerializer xs = new XmlSerializer(typeof(T));
-            // Encoding.UTF8 writes a byte order mark, which ends up as a leading character in the
-            // decoded string.
-            XmlTextWriter writer = new XmlTextWriter(memoryStream, Encoding.UTF8);
+            // UTF-8 without a byte order mark, so the decoded string starts with the XML itself.
+            XmlTextWriter writer = new XmlTextWriter(memoryStream, new UTF8Encoding(false));
             xs.Serialize(writer, obj);
             memoryStream = (MemoryStream)writer.BaseStream;
             return Utf8ByteArrayToString(memoryStream.ToArray());

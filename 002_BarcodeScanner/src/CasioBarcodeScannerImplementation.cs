@@ -513,6 +513,8 @@ namespace BarcodeScanner
 				else {
 					lock (casioApiLock) {
 						Calib.OBReadLibNet.Api.OBRClose();
+						// The constructor's scan event is closed too; a rebuild creates a new one.
+						CloseHandle(CasioBarcodeScannerImplementation.instance.scanEvent);
 					}
 				}
 

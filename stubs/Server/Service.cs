@@ -40,8 +40,8 @@ namespace DrateVexServer
                     case "UpdatePickings": return UpdatePickings(a("reference"), a("order"), a("data") == null ? null : Convert.FromBase64String(a("data")));
                     case "PrintLabel": return a("kind") == "PALLET" ? PalletLabels(int.Parse(a("qty"))) : CartonLabels(a("kind"), int.Parse(a("qty")), a("order"));
                     case "SetUser": Sessions[a("token")] = a("name"); return "OK";
-                    case "PutPallet": return PutPallet(user, XmlUtil.DeserializeObject<PalletStore>(a("xml").TrimStart('\uFEFF')));
-                    case "UpdateOrderVolumetricInfo": return Volume(XmlUtil.DeserializeObject<VolumeInfo>(a("xml").TrimStart('\uFEFF')));
+                    case "PutPallet": return PutPallet(user, XmlUtil.DeserializeObject<PalletStore>(a("xml")));
+                    case "UpdateOrderVolumetricInfo": return Volume(XmlUtil.DeserializeObject<VolumeInfo>(a("xml")));
                     case "AcquireLock": Locks[LockKey(a("type"), a("order"), a("category"))] = user ?? ""; return "OK";
                     case "IsLocked": return Locks.TryGetValue(LockKey(a("type"), a("order"), a("category")), out var holder) ? holder : "";
                     case "ValidBarcode": return Master.Read(m => Master.FindItem(m, a("barcode")) != null ? "1" : "0");
@@ -150,7 +150,7 @@ namespace DrateVexServer
                 return list;
             });
             Print(cartons.Select(c => "CARTON " + c.Barcode + " " + order));
-            return XmlUtil.SerializeObject(cartons).TrimStart('\uFEFF');
+            return XmlUtil.SerializeObject(cartons);
         }
 
         /// <summary>The 17 digits with their GS1 check digit.</summary>

@@ -125,6 +125,9 @@ namespace DrateVex.Tests
             var need = Assert.Throws<NeedMoreDataException>(() => sauce.IsValidPick(Pick(sauce, 1, "A-01-02")));
             Assert.Contains("batch", need.NeededFields);
             Assert.Contains("expiry date", need.NeededFields);
+            // the expiry dates offered leave out stock without one
+            Assert.Equal(new[] { "30.06.2030" }, sauce.GetExpiryDates());
+            Assert.Empty(widget.GetExpiryDates());
 
             // a carton of 12 counts as 12 each on the line
             var carton = widget.CreatePickByBarcode("19300000000018");

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using DrateVex.Common;
 using DrateVex.Config;
@@ -20,10 +22,20 @@ namespace DrateVex.Tests
             TestEnvironment.Warehouse();
         }
 
+        /// <summary>Enters a quantity on a device whose culture writes decimals with a comma.</summary>
         static void Enter(FormPickItemDetails d, string qty)
         {
             Ui.Field<TextBox>(d, "tbQty").Text = qty;
-            Ui.Call(d, "btnSelect_Click", d, EventArgs.Empty);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Ui.Call(d, "btnSelect_Click", d, EventArgs.Empty);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         static void Submit(FormPickLines p) => Ui.Call(p, "btnSubmit_Click", p, EventArgs.Empty);
@@ -50,7 +62,7 @@ namespace DrateVex.Tests
                     Submit(p);
                 })
                 .On<FormPickItemDetails>(d => Enter(d, "24"))
-                .On<FormPickItemDetails>(d => Enter(d, "4"))
+                .On<FormPickItemDetails>(d => Enter(d, "3.5"))
                 .Yes().Yes()
                 .On<FormSelect>(f =>
                 {
@@ -68,11 +80,11 @@ namespace DrateVex.Tests
                 Assert.Contains("Order submitted successfully. Please select a new order.", ui.Messages);
             }
             var lines = TestEnvironment.Master<PurchaseLines>().Where(l => l.OrderNumber == "PO1001").OrderBy(l => l.LineNumber).ToArray();
-            Assert.Equal(new double?[] { 24, 4 }, lines.Select(l => l.TotalReceiptQty));
-            Assert.Equal(new double?[] { 0, 6 }, lines.Select(l => l.RemainingQty));
+            Assert.Equal(new double?[] { 24, 3.5 }, lines.Select(l => l.TotalReceiptQty));
+            Assert.Equal(new double?[] { 0, 6.5 }, lines.Select(l => l.RemainingQty));
             Assert.Equal(widget + 24, TestEnvironment.Stock("WIDGET", "MAIN:RECEIVING"));
-            Assert.Equal(4, TestEnvironment.Stock("GADGET", "MAIN:PAL000800"));
-            Assert.Equal(new[] { "GADGET 6" }, offered);
+            Assert.Equal(3.5, TestEnvironment.Stock("GADGET", "MAIN:PAL000800"));
+            Assert.Equal(new[] { "GADGET 6.5" }, offered);
         }
 
         [Fact]

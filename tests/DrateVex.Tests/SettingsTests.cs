@@ -108,6 +108,9 @@ Replace=Y$1
                 s.BarcodeTranslation = 2;
                 Assert.Equal("08010094710010", BarcodeTranslation.Translate("\x1D" + "0108010094710010" + "1704123101", "Code 128"));
                 Assert.Equal("AB12", BarcodeTranslation.Translate("A B\x1D" + "12", "Code 128"));
+                // too short to hold 14 characters after 01: passed on without the separators
+                Assert.Equal("010801009471001", BarcodeTranslation.Translate("\x1D" + "010801009471001", "Code 128"));
+                Assert.Equal("010801009471001", BarcodeTranslation.Translate("\x1D\x1D" + "010801009471001", "Code 128"));
 
                 s.BarcodeTranslation = 4;
                 Assert.Equal("1-87-60", BarcodeTranslation.Translate("1-87-60^20140826003", ""));

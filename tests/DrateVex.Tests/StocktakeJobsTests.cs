@@ -153,7 +153,11 @@ namespace DrateVex.Tests
             new JobHeader().Download("JOB9001");
             var h = new JobHeader().LoadOrders<JobHeader>().Single(o => o.OrderNumber == "JOB9001");
             h.DeletePickStore();
+            // the job pick store is shared: another job's pick is no line of this one
+            h.GetPickStore().Store.Insert(new JobPickLines { Id = Counter.GenerateId(), OrderNumber = "JOB9002", HeaderId = 42, ItemCode = "GADGET",
+                ItemType = "Item Code", TaskName = "ASSEMBLY", ItemUnit = "EA", Qty = 1, PickDate = System.DateTime.Now });
             h.Initialise();
+            Assert.DoesNotContain(h.GetLines(), l => ((JobLines)l).OrderNumber == "JOB9002");
             using (var ui = new Ui())
             {
                 string Find(string code)
@@ -168,6 +172,10 @@ namespace DrateVex.Tests
                 Assert.Equal("Labour Code LAB-STD Open", Find("LAB001"));
                 Assert.Equal("Descriptor Code PAINT NEW", Find("PAINT"));
                 Assert.Empty(h.FindLinesByBarcode("NO-SUCH"));
+                // the first new line of a job without lines is numbered 10
+                h.JobHeaderLines = new JobLines[0];
+                ui.On<FormSelect>(f => Task(f, "ASSEMBLY"));
+                Assert.Equal(10, h.FindLinesByBarcode("PAINT").Cast<JobLines>().Single().LineNumber);
                 Assert.Empty(ui.Messages);
             }
         }

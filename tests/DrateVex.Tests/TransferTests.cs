@@ -46,6 +46,17 @@ namespace DrateVex.Tests
                 moves.Select(t => $"{t.Location}>{t.DestinationLocation} {t.Qty} {t.ItemUnit}"));
             Assert.All(moves, t => Assert.Equal("TRANSACTION_RESULT", t.OrderNumber));
 
+            // a put in another unit may leave a conversion remainder, which is no difference
+            store.Insert(Row("TRANSFER_PUT", "B-01-01", "CTN", 0.1));
+            moves = (TransferPickLine[])Ui.Call(flow, "CreateTransactions");
+            Assert.Equal(2.1, moves.Single(t => t.ItemUnit == "CTN").Qty, 6);
+
+            // two picks of the same stock are one row of their sum for the put away
+            store.Insert(Row("TRANSFER_PICK", "A-01-01", "EA", 2));
+            var put = new TransferPutHeader("TRANSFER_PUT", pick);
+            put.Initialise();
+            Assert.Equal(new double?[] { 35 }, put.GetItemInventory("WIDGET").Select(i => i.InventoryQty));
+
             // more put away than picked is refused
             store.Insert(Row("TRANSFER_PUT", "A-01-02", "EA", 3));
             var e = Assert.Throws<TargetInvocationException>(() => Ui.Call(flow, "CreateTransactions"));

@@ -133,7 +133,7 @@ namespace DrateVex.Barcode
             // 01 0001 0079 4710 0101
             if (symbology == "Code 128" && barcode[0] == 0x001D &&
                 barcode.IndexOf("01", StringComparison.Ordinal) == 1 &&
-                barcode.Length >= 16)
+                barcode.Length >= 17)
             {
                 // For 0x1D then "01", skips the separator and the two-digit prefix and keeps the
                 // next 14 characters, e.g. positions 3 to 16.
@@ -147,7 +147,7 @@ namespace DrateVex.Barcode
             //$20008010094710010 0510 00101 1704123101  1D 35 35 48 30 30 30 38 30 31 30 30 39 34 37 31 30 30 31 30  05  01 30 30 31 30 31  17 31 37 30 32 30 30  1D 35 42
             else if (symbology == "Code 128" && barcode[0] == 0x001D && barcode[1] == 0x001D &&
                 barcode.IndexOf("01", StringComparison.Ordinal) == 2 &&
-                barcode.Length >= 16)
+                barcode.Length >= 18)
             {
                 // Two leading separators shift everything by one, so the 14 characters start at
                 // position 4.

@@ -257,7 +257,8 @@ namespace DrateVex.Common
 
         void MoveOverflow()
         {
-            new FormSelectReplenishMoveItem().ShowDialog();
+            using (var f = new FormSelectReplenishMoveItem())
+                f.ShowDialog();
         }
 
         void ScanPack()

@@ -93,8 +93,8 @@ namespace DrateVex.Common {
             // A null or empty message shows no dialog.
             if (string.IsNullOrEmpty(msg)) { return; }
 
-            FormMessage Dlg = new FormMessage();
-            Dlg.Message(msg , FormMessage.Msg.Info, timeout);
+            using (FormMessage Dlg = new FormMessage())
+                Dlg.Message(msg , FormMessage.Msg.Info, timeout);
         }
 
         internal static void Error(string msg) {
@@ -104,8 +104,8 @@ namespace DrateVex.Common {
         internal static void Error(string msg, int timeout) {
             if (string.IsNullOrEmpty(msg)) { return; }
 
-            FormMessage Dlg = new FormMessage();
-            Dlg.Message(msg, FormMessage.Msg.Error, timeout);
+            using (FormMessage Dlg = new FormMessage())
+                Dlg.Message(msg, FormMessage.Msg.Error, timeout);
         }
 
 
@@ -116,8 +116,8 @@ namespace DrateVex.Common {
         internal static void Success(string msg, int timeout) {
             if (string.IsNullOrEmpty(msg)) { return; }
 
-            FormMessage Dlg = new FormMessage();
-            Dlg.Message(msg, FormMessage.Msg.Success, timeout);
+            using (FormMessage Dlg = new FormMessage())
+                Dlg.Message(msg, FormMessage.Msg.Success, timeout);
         }
 
         internal static bool YesNo(string msg) {
@@ -128,12 +128,13 @@ namespace DrateVex.Common {
             // A null or empty question shows nothing and counts as "no".
             if (string.IsNullOrEmpty(msg)) { return false; }
 
-            FormMessage Dlg = new FormMessage();
-            Dlg.Message(msg, FormMessage.Msg.YesNo, timeout);
+            using (FormMessage Dlg = new FormMessage()) {
+                Dlg.Message(msg, FormMessage.Msg.YesNo, timeout);
 
-            // Only btn1, via Yes(), sets DialogResult.Yes. NO, the timeout and the Back, Escape
-            // and Menu keys all leave Cancel, so each of them returns false.
-            return Dlg.DialogResult == DialogResult.Yes;
+                // Only btn1, via Yes(), sets DialogResult.Yes. NO, the timeout and the Back,
+                // Escape and Menu keys all leave Cancel, so each of them returns false.
+                return Dlg.DialogResult == DialogResult.Yes;
+            }
         }
 
         /// <summary>
@@ -197,7 +198,7 @@ namespace DrateVex.Common {
         }
 
         protected override void OnRKey() {
-            base.OnLKey();
+            base.OnRKey();
             btn1_Click(null, EventArgs.Empty);
         }
     }

@@ -61,13 +61,13 @@ namespace DrateVex.Common
              new Font("Tahoma", 9, FontStyle.Regular), SystemColors.Control, SystemColors.ControlText,
              new RectangleF(0, 18, 220, 34)));
       }
-      // The third row begins at y 46, inside the band of the second row, and is 240 wide where the
+      // The third row begins at y 52, below the band of the second row, and is 240 wide where the
       // others are 220.
       if (rows > 2)
       {
         infos.Add(new ListViewLines.ControlInfo(
              new Font("Tahoma", 9, FontStyle.Bold), SystemColors.Control, SystemColors.ControlText,
-             new RectangleF(0, 46, 240, 15)));
+             new RectangleF(0, 52, 240, 15)));
       }
       listViewLines1.SetFields(infos);
     }

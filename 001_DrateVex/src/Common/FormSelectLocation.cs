@@ -66,11 +66,11 @@ namespace DrateVex.Common
                 if (loc == null)
                 {
                     loc = LocationMaster.Decode(barcode);
-                    if (loc != null)
+                    if (loc != null && _location != null)
                     {
                         // A decoded location is replaced by the matching entry in the allowed
                         // list, and becomes null when it is not listed, which shows the "isn't a
-                        // location" error.
+                        // location" error; with no list it is taken as it is.
                         loc = this._location.Where(t => t.WarehouseCode == loc.WarehouseCode
                                                         && t.LocationCode == loc.LocationCode)
                                             .FirstOrDefault();

@@ -34,7 +34,8 @@ namespace DrateVex.Common
             e.Graphics.DrawImage(Resources.splash2, 0, 0);
             // The version is drawn at the top-left over the splash image on every background
             // paint.
-            e.Graphics.DrawString("V " + new ProgramInfo().Version, Font, new System.Drawing.SolidBrush(ForeColor), 0, 0);
+            using (var brush = new System.Drawing.SolidBrush(ForeColor))
+                e.Graphics.DrawString("V " + new ProgramInfo().Version, Font, brush, 0, 0);
         }
 
         private void OnTimer(object sender,EventArgs e)

@@ -70,15 +70,15 @@ namespace DrateVex.Common
                 info.History = info.History + l + "\r\n";
             }
 
-            if (info.AppName == "")
+            if (string.IsNullOrEmpty(info.AppName))
             {
                 throw new Exception("Information file is missing application name!");
             }
-            if (info.Version == "")
+            if (string.IsNullOrEmpty(info.Version))
             {
                 throw new Exception("Information file is missing version number!");
             }
-            if (info.Updated == "")
+            if (string.IsNullOrEmpty(info.Updated))
             {
                 throw new Exception("Information file is missing updated field!");
             }

@@ -176,13 +176,17 @@ namespace DrateVex.DataComms
         private void UnZip(byte[] data, System.IO.FileStream fileStream )
         {
             var buf = new byte[4096];
-            var zf = new ICSharpCode.SharpZipLib.Zip.ZipFile(new System.IO.MemoryStream(data, false));
-            foreach (ICSharpCode.SharpZipLib.Zip.ZipEntry arc in zf)
+            // The file is closed on every path, also when no entry is data.dat or the copy fails.
+            using (fileStream)
             {
-                if (arc.Name != "data.dat") continue;
-                var zipStream = zf.GetInputStream(arc);
-                ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(zipStream, fileStream, buf);
-                fileStream.Close();
+                var zf = new ICSharpCode.SharpZipLib.Zip.ZipFile(new System.IO.MemoryStream(data, false));
+                foreach (ICSharpCode.SharpZipLib.Zip.ZipEntry arc in zf)
+                {
+                    if (arc.Name != "data.dat") continue;
+                    var zipStream = zf.GetInputStream(arc);
+                    ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(zipStream, fileStream, buf);
+                    fileStream.Close();
+                }
             }
         }
 

@@ -121,9 +121,9 @@ namespace DrateVex.Dispatch
         {
             while (true)
             {
-                var frm = new FormPrintLabels();
-                if (frm.Execute(currentOrder) == false)
-                    return false;
+                using (var frm = new FormPrintLabels())
+                    if (frm.Execute(currentOrder) == false)
+                        return false;
                 // The new cartons are on the server: the order is downloaded again to see them.
                 currentOrder.RefreshDataStore();
                 if (currentOrder.GetCartons().Any())

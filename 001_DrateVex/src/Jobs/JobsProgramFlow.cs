@@ -111,10 +111,11 @@ namespace DrateVex.Jobs
         {
             try
             {
-                FormPickLines frmPickLines = new FormPickLines();
-                bool isDone = frmPickLines.Execute(string.Format(@"Job {0}", currentOrder.GetOrderNumber()), currentOrder);
-                frmPickLines.Dispose();
-                return isDone;
+                using (FormPickLines frmPickLines = new FormPickLines())
+                {
+                    bool isDone = frmPickLines.Execute(string.Format(@"Job {0}", currentOrder.GetOrderNumber()), currentOrder);
+                    return isDone;
+                }
             }
             catch (Exception e)
             {

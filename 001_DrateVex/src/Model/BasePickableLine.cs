@@ -394,9 +394,8 @@ namespace DrateVex.Model
 
         public virtual IEnumerable<string> GetExpiryDates()
         {
-            // Rows without an expiry sort first by MinValue, but reading .Value on them still
-            // fails.
-            return GetInventory().OrderBy(n => n.ExpiryDate ?? DateTime.MinValue).Select(n => n.ExpiryDate.Value.ToString("dd.MM.yyyy")).Distinct();
+            // Rows without an expiry are skipped.
+            return GetInventory().Where(n => n.ExpiryDate.HasValue).OrderBy(n => n.ExpiryDate ?? DateTime.MinValue).Select(n => n.ExpiryDate.Value.ToString("dd.MM.yyyy")).Distinct();
         }
 
         public virtual IEnumerable<string> GetColours()

@@ -43,12 +43,12 @@ namespace DrateVex.Model
             if (rTemplate.Width > 0)
                 r.Width = rTemplate.Width;
             else
-                r.Width = full.Width - r.X - rTemplate.Width;
+                r.Width = full.Width - rTemplate.X - rTemplate.Width;
 
             if (rTemplate.Height > 0)
                 r.Height = rTemplate.Height;
             else
-                r.Height = full.Height - r.Y - rTemplate.Height;
+                r.Height = full.Height - rTemplate.Y - rTemplate.Height;
 
             return r;
         }
@@ -84,19 +84,22 @@ namespace DrateVex.Model
         private void Draw(ControlInfo c, string s, RectangleF rectItem, Graphics graphics, bool selected)
         {
             var color = selected ? SystemColors.HighlightText : SystemColors.ControlText;
-            var brush = new SolidBrush(color);
+            using (var brush = new SolidBrush(color))
+            using (var back = new SolidBrush(selected ? c.Front : c.Back))
+            using (var front = new SolidBrush(selected ? c.Back : c.Front))
+            {
+                var rect = AdjustRect(rectItem, c.Rect);
+                // The Control colour means no background is painted. When the row is selected,
+                // the front and back colours swap.
+                if (c.Back != SystemColors.Control)
+                    graphics.FillRectangle(back, (int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
 
-            var rect = AdjustRect(rectItem, c.Rect);
-            // The Control colour means no background is painted. When the row is selected, the
-            // front and back colours swap.
-            if (c.Back != SystemColors.Control)
-                graphics.FillRectangle(new SolidBrush(selected ? c.Front : c.Back), (int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
-
-            graphics.DrawString(s, c.Font,
-                c.Front == SystemColors.ControlText ?
-                                    brush :
-                                    new SolidBrush(selected ? c.Back : c.Front),
-                rect, _format);
+                graphics.DrawString(s, c.Font,
+                    c.Front == SystemColors.ControlText ?
+                                        brush :
+                                        front,
+                    rect, _format);
+            }
         }
     }
 

@@ -1130,7 +1130,8 @@ namespace DrateVex.Model
                 // Qty is cleared first so a failed parse or a zero entry leaves no stale quantity
                 // on the pick when IsValidPick runs.
                 _pick.Qty = 0;
-                double qty = Double.Parse(tbQty.Text.Trim());
+                // Read as it is written into the box, in the invariant culture.
+                double qty = Double.Parse(tbQty.Text.Trim(), CultureInfo.InvariantCulture);
                 // Zero is treated like an unparsable entry and reported as a missing "quantity".
                 if (qty == 0)
                 {
@@ -1153,7 +1154,7 @@ namespace DrateVex.Model
 
                 needMoreDataException.NeededFields.AddRange(x.NeededFields);
                 // but try and fix the sequence (locations should come first)
-                int index = x.NeededFields.IndexOf("location");
+                int index = needMoreDataException.NeededFields.IndexOf("location");
                 // Moves "location" to the front so it is asked for first; index 0 already is the
                 // front, and -1 means it was not needed.
                 if (index > 0)

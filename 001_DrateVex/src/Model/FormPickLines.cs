@@ -123,7 +123,7 @@ namespace DrateVex.Model
 
         protected override void OnRKey()
         {
-            base.OnLKey();
+            base.OnRKey();
             HandleClick(this.btnSubmit, SubmitOrder);
         }
 

@@ -136,14 +136,16 @@ System.Windows.Forms.CustomListView.ListViewItemStates states) {
             List<IPick> pl = new List<IPick>();
             foreach (IPick pick in picks) {
                 IPick p = pick;
-                // When a match is found its Qty grows by this pick's Qty, but the pick is still
-                // added below. Both entries stay in the list and the earlier one holds the sum.
+                // When a match is found its Qty grows by this pick's Qty and the pick is not
+                // added, so the earlier entry alone holds the sum.
+                bool combined = false;
                 foreach (IPick item in pl.Where(n => PickHelper.Equals(n, p, PickHelper.Compare.IgnoreNone))) {
                     item.Qty += pick.Qty;
-
+                    combined = true;
                 }
 
-                pl.Add(pick);
+                if (!combined)
+                    pl.Add(pick);
             }
             // ToList runs the conversion once, at this point.
             return pl.Select(i => PickHelper.ToInventory(i)).ToList();

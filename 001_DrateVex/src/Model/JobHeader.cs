@@ -218,11 +218,11 @@ namespace DrateVex.Model
         }
         /// <summary>
         /// Next line number is the highest existing one plus 10, with null treated as 0; lines
-        /// numbered 10, 20, 30 give 40. Max throws if JobHeaderLines is empty.
+        /// numbered 10, 20, 30 give 40, and the first line of a job without lines gets 10.
         /// </summary>
         int AssignLineNumber()
         {
-            return (from t in this.JobHeaderLines select t.LineNumber ?? 0).Max() + 10;
+            return (from t in this.JobHeaderLines select t.LineNumber ?? 0).DefaultIfEmpty().Max() + 10;
         }
 
         /// <summary>
@@ -330,9 +330,9 @@ namespace DrateVex.Model
             {
                 base.Initialise();
                 Picks.Clear();
-                // All JobPickLines in the pick store are loaded with no order filter, so picks
-                // from other orders can make placeholder lines here.
-                Picks.AddRange(GetPickStore().Store.Select<JobPickLines>());
+                // Only this order's JobPickLines are loaded from the pick store that every job
+                // shares, so picks of other orders make no placeholder lines here.
+                Picks.AddRange(GetPickStore().Store.Select<JobPickLines>("OrderNumber", GetOrderNumber()));
 
                 List<JobLines> lines = new List<JobLines>(JobHeaderLines);
                 foreach (var line in this.Picks)

@@ -66,9 +66,10 @@ namespace DrateVex.Model
 			{
 				foreach(System.Windows.Forms.ListViewItem item in list.Items)
 				{
-					// This compares references, not codes, so an item matches only when its Tag is
-					// the same instance that was returned.
-					if((object)(item.Tag as LocationMaster) == (object)loc)
+					// The lookup returns a new object, so rows are matched by warehouse and location
+					// code.
+					var row = item.Tag as LocationMaster;
+					if(row != null && row.WarehouseCode == loc.WarehouseCode && row.LocationCode == loc.LocationCode)
 					{
 						item.Selected = true;
 						return ResultListSelect.SelectAndReturn;

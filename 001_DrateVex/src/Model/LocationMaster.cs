@@ -19,9 +19,8 @@ namespace DrateVex.Model
 		internal static void Draw(string item, ListViewItem i, Graphics graphics, RectangleF rectItem, CustomListView.ListViewItemStates states)
 		{
 			Color color = (states & CustomListView.ListViewItemStates.Selected) != 0 ? SystemColors.HighlightText : SystemColors.ControlText;
-			Brush brush = new SolidBrush(color);
-
-			graphics.DrawString(item, i.ListView.Font, brush, rectItem);
+			using (Brush brush = new SolidBrush(color))
+				graphics.DrawString(item, i.ListView.Font, brush, rectItem);
 		}
 	}
 

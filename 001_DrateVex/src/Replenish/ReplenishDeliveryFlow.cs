@@ -42,12 +42,13 @@ namespace DrateVex.Replenish
                     return;
                 }
 
-                FormPickLines f = new FormPickLines();
-                // From here on, the callbacks write their progress text on the pick form rather
-                // than on the menu.
-                _parent = f;
-                f.Execute("Deliver Replenishment", order);
-                f.Dispose();
+                using (FormPickLines f = new FormPickLines())
+                {
+                    // From here on, the callbacks write their progress text on the pick form
+                    // rather than on the menu.
+                    _parent = f;
+                    f.Execute("Deliver Replenishment", order);
+                }
             }
             catch (Exception ex)
             {

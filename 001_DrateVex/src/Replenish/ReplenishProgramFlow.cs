@@ -79,16 +79,16 @@ namespace DrateVex.Replenish
         }
         private bool ProcessOrder()
         {
-            FormPickLines form = new FormPickLines();
+            using (FormPickLines form = new FormPickLines())
+            {
+                var order = Load();
+                // Initialise runs before the form sees the order; the form is disposed on every
+                // path, also when the load or Execute throws.
+                order.Initialise();
+                var result = form.Execute("Replenish", order);
 
-            var order = Load();
-            // Initialise runs before the form sees the order; the form is disposed after Execute
-            // returns, but not if Execute throws.
-            order.Initialise();
-            var result = form.Execute("Replenish", order);
-                       
-            form.Dispose();
-            return result;
+                return result;
+            }
         }
     }
 }

@@ -63,9 +63,9 @@ namespace DrateVex.ScanPack
         {
             while (true)
             {
-                var frm = new FormPrintLabels();
-                if (frm.Execute(currentOrder) == false)
-                    return false;
+                using (var frm = new FormPrintLabels())
+                    if (frm.Execute(currentOrder) == false)
+                        return false;
                 // The new cartons are on the server: the order is downloaded again to see them.
                 currentOrder.RefreshDataStore();
                 if (currentOrder.GetCartons().Any())

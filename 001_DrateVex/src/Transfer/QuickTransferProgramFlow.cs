@@ -30,6 +30,7 @@ namespace DrateVex.Transfer
                 FormSelectItemToTransfer f = new FormSelectItemToTransfer();
                 f.OnItemScanned += new Action<ItemMaster>(OnItemScanned);
                 f.ShowDialog();   
+                f.Dispose();
             }
             catch (Exception ex)
             {
@@ -73,10 +74,10 @@ namespace DrateVex.Transfer
                         t => t.LocationCode == lm.LocationCode
                             && t.InventoryQty > 0).OrderBy(t => t.ExpiryDate).FirstOrDefault();
 
-                    // First() throws if the item has no inventory with positive quantity at all;
-                    // the exception is not caught inside this handler.
+                    // Null when the item has no inventory with positive quantity at all; the
+                    // location row is then null too and is rejected below.
                     Inventory oldestItem = im.ItemInventory.Where(
-                        t => t.InventoryQty > 0).OrderBy(t => t.ExpiryDate).First();
+                        t => t.InventoryQty > 0).OrderBy(t => t.ExpiryDate).FirstOrDefault();
 
                     if (it == null)
                     {
@@ -103,6 +104,8 @@ namespace DrateVex.Transfer
             entryForm.Input("Enter From Location"
                 , im.ItemCode + "   " + im.ItemDescription
                 , im.ItemInventory.OrderBy(t => t.ExpiryDate));
+            entryForm.Dispose();
+            f.Dispose();
         }
 
         /// <summary>

@@ -377,8 +377,9 @@ namespace DrateVex.Transfer
 
 
             // Any put line still holding quantity after both passes had no matching picked stock;
-            // the transfer is refused rather than sent unbalanced.
-            var d1 = puts.Where(p => p.Qty != 0 );
+            // the transfer is refused rather than sent unbalanced. A remainder left by unit
+            // conversion counts as zero, as in the passes above.
+            var d1 = puts.Where(p => !ItemMaster.IsSame(p.Qty, 0));
             if (d1.Count() != 0 )
             {
                 throw new Exception("Internal Error Material quantity for Picked and Put Away is not equal");
