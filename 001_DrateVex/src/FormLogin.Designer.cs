@@ -135,7 +135,7 @@ namespace DrateVex
 			this.listView1.TabIndex = 3;
 			this.listView1.View = System.Windows.Forms.View.Details;
 			this.listView1.ItemActivate += new System.EventHandler(this.btnSelect_Click);
-			this.listView1.SelectedIndexChanged += new System.EventHandler(this.listBox1_SelectedIndexChanged);
+			this.listView1.SelectedIndexChanged += new System.EventHandler(this.listView1_SelectedIndexChanged);
 			// 
 			// columnHeader1
 			// 

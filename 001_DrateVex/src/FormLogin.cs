@@ -37,8 +37,8 @@ namespace DrateVex
 		{
 			foreach (ListViewItem l in listView1.Items)
 			{
-				var e = l.Tag as ResourceMaster;
-				if (e != null && e.ResourceNumber == barcode)
+				var user = l.Tag as ResourceMaster;
+				if (user != null && user.ResourceNumber == barcode)
 				{
 					l.Selected = true;
 					Login();
@@ -79,12 +79,12 @@ namespace DrateVex
 		private void Populate()
 		{
 			listView1.Items.Clear();
-			foreach (var e in DbStores.Stores[DbStores.DataStore.GeneralDbStore].Select<ResourceMaster>(false))
+			foreach (var user in DbStores.Stores[DbStores.DataStore.GeneralDbStore].Select<ResourceMaster>(false))
 			{
 				var l = new ListViewItem
 							{
-								Text = e.ResourceName, 
-								Tag = e
+								Text = user.ResourceName, 
+								Tag = user
 							};
 
 				listView1.Items.Add(l);
@@ -105,7 +105,7 @@ namespace DrateVex
 			ProgressMessage = "";
 		}
 
-		private void listBox1_SelectedIndexChanged(object sender, EventArgs e)
+		private void listView1_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			btnSelect.Enabled = listView1.SelectedIndices.Count == 1;
 		}

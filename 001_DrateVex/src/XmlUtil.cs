@@ -15,15 +15,12 @@ internal class XmlUtil
     private static String Utf8ByteArrayToString(Byte[] characters)
     {
         UTF8Encoding encoding = new UTF8Encoding();
-        String constructedString =
-            encoding.GetString(characters, 0, characters.Length);
-        return constructedString;
+        return encoding.GetString(characters, 0, characters.Length);
     }
     private static Byte[] StringToUtf8ByteArray(String pXmlString)
     {
         UTF8Encoding encoding = new UTF8Encoding();
-        Byte[] byteArray = encoding.GetBytes(pXmlString);
-        return byteArray;
+        return encoding.GetBytes(pXmlString);
     }
 
     /// <summary>

@@ -21,7 +21,7 @@ namespace DrateVex.Common
             base.OnBarcode(barcode, symbology);
             
             lblBarcode.Text = barcode;
-            lblBarcodeLen.Text = barcode.Length.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            lblBarcodeLen.Text = barcode.Length.ToString(CultureInfo.InvariantCulture);
             lblSymbology.Text = symbology;
         }
 

@@ -97,12 +97,12 @@ namespace DrateVex.Common
 
         void AddItems(IEnumerable<MainMenuItems> items)
         {
-            ListViewItem o;
+            ListViewItem lvi;
 
             foreach (MainMenuItems i in items)
             {
-                o = listViewMenu1.Items.Add(new ListViewItem(MainMenuItemToString(i)));
-                o.Tag = i;
+                lvi = listViewMenu1.Items.Add(new ListViewItem(MainMenuItemToString(i)));
+                lvi.Tag = i;
             }
         }
 

@@ -91,7 +91,7 @@ namespace DrateVex.Common
             Close();
         }
 
-        private void OnItemSelected(object sender, EventArgs h)
+        private void OnItemSelected(object sender, EventArgs e)
         {
             HandleClick(this, SelectItem);
         }
@@ -116,9 +116,7 @@ namespace DrateVex.Common
                 fr.UpdateItems(items);
                 fr.ShowDialog();
 
-                int answer = fr.Result == null ? -1 : fr.Result.Index;
-
-                return answer;
+                return fr.Result == null ? -1 : fr.Result.Index;
             }
         }
 
@@ -129,9 +127,7 @@ namespace DrateVex.Common
                 fr.UpdateItems(imenu);
                 fr.ShowDialog();
 
-                MenuAction answer = fr.Result != null ? (MenuAction)fr.Result.Tag : MenuAction.Quit;
-
-                return answer;
+                return fr.Result != null ? (MenuAction)fr.Result.Tag : MenuAction.Quit;
             }
         }
 

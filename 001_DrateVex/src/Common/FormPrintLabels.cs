@@ -18,16 +18,16 @@ namespace DrateVex.Common
             tbQty.Text = "";
         }
 
-        internal bool Execute(IPickableOrder p)
+        internal bool Execute(IPickableOrder order)
         {
-            _order = p;
+            _order = order;
 
             // Sums required quantities across all lines; an order with no lines gives 0.
-            double totalQty = (from s in p.GetLines() select s.GetQtyRequired()).Sum();
+            double totalQty = (from s in order.GetLines() select s.GetQtyRequired()).Sum();
 
             // Labels needed is the total rounded up to tens, e.g. 23 items gives (23 + 9) / 10 = 3
             // labels, 30 gives 3, 0 gives 0.
-            lblInfo.Text = string.Format("Order: {0}\r\nItems: {1}\r\nNo. Required Labels: {2}\r\nNo. Printed Labels:{3}", p.GetOrderNumber(), totalQty, (int)((totalQty + 9) / 10), p.GetCartons().Count());
+            lblInfo.Text = string.Format("Order: {0}\r\nItems: {1}\r\nNo. Required Labels: {2}\r\nNo. Printed Labels:{3}", order.GetOrderNumber(), totalQty, (int)((totalQty + 9) / 10), order.GetCartons().Count());
             tbQty.Text = string.Format("{0}", (int)((totalQty + 9) / 10));
             tbQty.SelectAll();
             
@@ -36,8 +36,8 @@ namespace DrateVex.Common
 
         private void tbQty_KeyDown(object sender, KeyEventArgs e)
         {
-            // Only Enter (key value 13) with a non-empty box triggers printing.
-            if (e.KeyValue != 13 || tbQty.Text == "")
+            // Only Enter with a non-empty box triggers printing.
+            if (e.KeyValue != (int)Keys.Enter || tbQty.Text == "")
                 return;
             QtyEntered();
         }

@@ -152,7 +152,7 @@ namespace DrateVex.Common
     {
       var lvi = GetSelectedItem();
 
-      // if the selected item doesn't exist or there is no handler to process the selection, exit
+      // if no item is selected, exit
       if (lvi == null)
         return;
       // When no handler is attached, choosing a row returns it straight to the caller of Execute.

@@ -64,17 +64,16 @@ namespace DrateVex.Common
             int i = 0;
             foreach (T t in orders)
             {
-                object o = t;
                 // Grows the list only when the sequence is longer than the current rows, e.g. 5
                 // rows and 7 items adds two.
                 if (i + 1 > listViewLines1.Items.Count)
                 {
-                    var lvi = new ListViewItem { Tag = o };
+                    var lvi = new ListViewItem { Tag = t };
                     listViewLines1.Items.Add(lvi);
                 }
                 else
                 {
-                    listViewLines1.Items[i].Tag = o;
+                    listViewLines1.Items[i].Tag = t;
                 }
                 i++;
             }

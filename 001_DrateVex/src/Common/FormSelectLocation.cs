@@ -11,7 +11,7 @@ namespace DrateVex.Common
     internal partial class FormSelectLocation : FormBase
     {
         private LocationMaster selectedLocation;
-        private IEnumerable<LocationMaster> _location;
+        private IEnumerable<LocationMaster> _allowedLocations;
 
         internal FormSelectLocation()
         {
@@ -26,13 +26,13 @@ namespace DrateVex.Common
         }
 
         /// <summary>
-        /// Returns the chosen location, or null on cancel; loc limits what may be chosen, and null
-        /// means any location is accepted.
+        /// Returns the chosen location, or null on cancel; allowedLocations limits what may be
+        /// chosen, and null means any location is accepted.
         /// </summary>
-        internal LocationMaster Execute(string title, IEnumerable<LocationMaster> loc)
+        internal LocationMaster Execute(string title, IEnumerable<LocationMaster> allowedLocations)
         {          
             lblTitle.Text = title;
-            _location = loc;
+            _allowedLocations = allowedLocations;
 
             ShowDialog();
             if (DialogResult == DialogResult.OK)
@@ -66,14 +66,14 @@ namespace DrateVex.Common
                 if (loc == null)
                 {
                     loc = LocationMaster.Decode(barcode);
-                    if (loc != null && _location != null)
+                    if (loc != null && _allowedLocations != null)
                     {
                         // A decoded location is replaced by the matching entry in the allowed
                         // list, and becomes null when it is not listed, which shows the "isn't a
                         // location" error; with no list it is taken as it is.
-                        loc = this._location.Where(t => t.WarehouseCode == loc.WarehouseCode
-                                                        && t.LocationCode == loc.LocationCode)
-                                            .FirstOrDefault();
+                        loc = this._allowedLocations.Where(t => t.WarehouseCode == loc.WarehouseCode
+                                                                && t.LocationCode == loc.LocationCode)
+                                                    .FirstOrDefault();
                     }
                 }
 
@@ -86,7 +86,7 @@ namespace DrateVex.Common
 
                 // Locations found by barcode lookup still have to be in the allowed list; this
                 // check is skipped only when no list was given.
-                if (_location != null && !_location.Where(t => t.WarehouseCode == loc.WarehouseCode
+                if (_allowedLocations != null && !_allowedLocations.Where(t => t.WarehouseCode == loc.WarehouseCode
                                         && t.LocationCode == loc.LocationCode).Any())
                 {
                     FormMessage.Error("Invalid location scanned!");
@@ -132,7 +132,7 @@ namespace DrateVex.Common
             ProgressMessage = "Loading...";
 
             // Throws if no location list was passed to Execute.
-            foreach (var item in _location.Select(t => t.WarehouseCode).Distinct().OrderBy(t => t))
+            foreach (var item in _allowedLocations.Select(t => t.WarehouseCode).Distinct().OrderBy(t => t))
             {
                 this.cbWarehouse.Items.Add(item);
             }
@@ -152,7 +152,7 @@ namespace DrateVex.Common
 
             ProgressMessage = "Loading...";
 
-            foreach (var item in _location.Where(t => t.WarehouseCode == this.cbWarehouse.Text).Select(t => t.LocationCode).OrderBy(t => t))
+            foreach (var item in _allowedLocations.Where(t => t.WarehouseCode == this.cbWarehouse.Text).Select(t => t.LocationCode).OrderBy(t => t))
             {
                 this.cbLocation.Items.Add(item);
             }

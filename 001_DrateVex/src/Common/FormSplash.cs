@@ -8,7 +8,7 @@ namespace DrateVex.Common
     internal partial class FormSplash : Form
     {
         public EventHandler OnStartApplication;
-        readonly Timer _t = new Timer();
+        readonly Timer _timer = new Timer();
 
         internal FormSplash()
         {
@@ -23,9 +23,9 @@ namespace DrateVex.Common
             Height = Screen.PrimaryScreen.Bounds.Height;
             
             // Shows the splash for two seconds before starting the application.
-            _t.Interval = 2000;
-            _t.Enabled = true;
-            _t.Tick += OnTimer;
+            _timer.Interval = 2000;
+            _timer.Enabled = true;
+            _timer.Tick += OnTimer;
         }
 
         protected override void OnPaintBackground(PaintEventArgs e)
@@ -42,7 +42,7 @@ namespace DrateVex.Common
         {
             // Disabled first so the tick fires only once even if startup takes longer than the
             // interval.
-            _t.Enabled = false;
+            _timer.Enabled = false;
             try
             {
                 if (OnStartApplication != null)
