@@ -3,7 +3,6 @@ using System.Text;
 using DrateVex.Config;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using DrateVex.Barcode;
 
 namespace DrateVex.Barcode
 {

@@ -57,15 +57,15 @@ namespace DrateVex.Config
         /// Returns "" for a missing section or key; ConvertTo then turns "" into the attribute
         /// default.
         /// </summary>
-        internal String Read(String section, String val)
+        internal String Read(String section, String name)
         {
             if (!Sections.ContainsKey(section))
                 return "";
 
-            if (!Sections[section].ContainsKey(val))
+            if (!Sections[section].ContainsKey(name))
                 return "";
 
-            return Sections[section][val];
+            return Sections[section][name];
         }
 
         internal void Write(String section, String name, String val)
@@ -113,11 +113,10 @@ namespace DrateVex.Config
                 // are ignored.
                 if (current != null)
                 {
-                    int i = line.IndexOf(EqualitySign);
-                    int posEqual = i;
+                    int posEqual = line.IndexOf(EqualitySign);
                     // Needs a non-empty name and at least one character after '=', so "key=" is
                     // skipped and not stored as empty.
-                    if (i > 0 && posEqual < line.Length - 1)
+                    if (posEqual > 0 && posEqual < line.Length - 1)
                     {
                         String name = line.Substring(0, posEqual).
                             TrimEnd();

@@ -21,8 +21,7 @@ namespace DrateVex.Config
         {
             get
             {
-                var d = DeviceInfo.DataPath + @"\DrateVex";
-                return d;
+                return DeviceInfo.DataPath + @"\DrateVex";
             }
         }
 

@@ -109,8 +109,7 @@ namespace DrateVex.Config
             ini.Save(writer);
             writer.Flush();
             stream.Position = 0;
-            string x = new StreamReader(stream).ReadToEnd();
-            return x;
+            return new StreamReader(stream).ReadToEnd();
         }
 
         /// <summary>

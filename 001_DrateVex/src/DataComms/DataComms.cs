@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using System.Text;
 using DrateVex.Config;
 using DrateVex.Device;
-using DrateVex.Config;
 using Microsoft.Win32;
 // ReSharper disable InvalidXmlDocComment
 
@@ -180,10 +179,10 @@ namespace DrateVex.DataComms
             using (fileStream)
             {
                 var zf = new ICSharpCode.SharpZipLib.Zip.ZipFile(new System.IO.MemoryStream(data, false));
-                foreach (ICSharpCode.SharpZipLib.Zip.ZipEntry arc in zf)
+                foreach (ICSharpCode.SharpZipLib.Zip.ZipEntry entry in zf)
                 {
-                    if (arc.Name != "data.dat") continue;
-                    var zipStream = zf.GetInputStream(arc);
+                    if (entry.Name != "data.dat") continue;
+                    var zipStream = zf.GetInputStream(entry);
                     ICSharpCode.SharpZipLib.Core.StreamUtils.Copy(zipStream, fileStream, buf);
                     fileStream.Close();
                 }

@@ -9,38 +9,38 @@ namespace DrateVex.Device
     /// </summary>
     class BarcodeScanner
     {
-        private static IBarcodeScanner _barcode;
+        private static IBarcodeScanner _scanner;
         public static void Initialise()
         {
-            _barcode = PluginHelper.Load<IBarcodeScanner>();
+            _scanner = PluginHelper.Load<IBarcodeScanner>();
         }
 
-        internal static bool IsScanKey(Keys e)
+        internal static bool IsScanKey(Keys key)
         {
-            if (_barcode != null)
+            if (_scanner != null)
             {
-                return _barcode.IsScanKey(e);
+                return _scanner.IsScanKey(key);
             }
             return false;
         }
 
         internal static void ShutDown()
         {
-            if (_barcode != null)
-                _barcode.ShutDown();
+            if (_scanner != null)
+                _scanner.ShutDown();
         }
 
         internal static void Scan(OnBarcodeScannedEvent notifier)
         {
-            if (_barcode != null)
-                _barcode.Scan(notifier);
+            if (_scanner != null)
+                _scanner.Scan(notifier);
         }
 
 
         internal static void CancelScan()
         {
-            if (_barcode != null)
-                _barcode.CancelScan();
+            if (_scanner != null)
+                _scanner.CancelScan();
         }
     }
 }
