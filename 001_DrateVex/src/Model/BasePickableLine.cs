@@ -18,7 +18,7 @@ namespace DrateVex.Model
     public abstract class BasePickableLine<T> : IPickableLine where T : IPick, new()
     {
 
-        private ItemMaster _m;
+        private ItemMaster _itemMaster;
         private IPick[] _picks;
         private bool _bCompleted;
 
@@ -47,15 +47,15 @@ namespace DrateVex.Model
             return __ItemMaster;
         }
 
-        IPickableOrder __o { get; set; }
+        IPickableOrder __Order { get; set; }
         public virtual IPickableOrder GetLineOrder()
         {
-            return __o;
+            return __Order;
         }
 
         public virtual void SetLineOrder(IPickableOrder o)
         {
-            __o = o;
+            __Order = o;
         }
 
         public virtual IEnumerable<IPick> GetPicks()
@@ -75,15 +75,15 @@ namespace DrateVex.Model
                 // For any line that is not an item, this overwrites whatever SetItemMaster stored,
                 // so only item lines can have a real master.
                 if (GetLineType() != LineType.Item)
-                    _m = fakeItemMaster;
+                    _itemMaster = fakeItemMaster;
                 // Loaded once from the order by line code, then cached. Requires SetLineOrder to
                 // have been called first.
-                return _m ?? (_m = GetLineOrder().LoadItem(GetLineCode()));
+                return _itemMaster ?? (_itemMaster = GetLineOrder().LoadItem(GetLineCode()));
             }
         }
         internal void SetItemMaster(ItemMaster im)
         {
-            _m = im;
+            _itemMaster = im;
         }
 
         protected abstract IEnumerable<IPick> _loadPicks();
@@ -185,7 +185,7 @@ namespace DrateVex.Model
                 }
                 else
                 {
-                    CheciIfSerialPicked(pick);
+                    CheckIfSerialPicked(pick);
                 }
             }
 
@@ -243,7 +243,7 @@ namespace DrateVex.Model
                 throw new NoEnoughInventoryForThePickException(im.SerialTracked > 0);
         }
 
-        internal void CheciIfSerialPicked(IPick pick)
+        internal void CheckIfSerialPicked(IPick pick)
         {
             // Looks for the serial across the whole order, not only this line. The order must be a
             // BasePickableOrder.

@@ -150,7 +150,7 @@ namespace DrateVex.Model
 		{
 			// Only the scanned barcode is trimmed; the order number is upper-cased but not
 			// trimmed.
-			return barcode.ToString().ToUpper().Trim() == GetOrderNumber().ToUpper();
+			return barcode.ToUpper().Trim() == GetOrderNumber().ToUpper();
 		}
 
 		public virtual void Initialise()
@@ -246,13 +246,13 @@ namespace DrateVex.Model
 			List<IPick> l = new List<IPick>();
 
 			// Several lines may share an item code, so picks from all of them are merged.
-			var x = from i in GetLines()
+			var picksPerLine = from i in GetLines()
 					where i.GetLineCode() == itemCode
 					select i.GetPicks();
 
-			foreach (IEnumerable<IPick> xl in x)
+			foreach (IEnumerable<IPick> linePicks in picksPerLine)
 			{
-				l.AddRange(xl);
+				l.AddRange(linePicks);
 			}
 
 			return l;

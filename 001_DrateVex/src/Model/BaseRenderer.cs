@@ -78,7 +78,7 @@ namespace DrateVex.Model
 
             int len = Math.Min(viewControls.Length, items.Length);
             for (int j = 0; j < len; j++)
-                Draw(viewControls[j], items[j], rectItem, graphics, ((int)states & (int)CustomListView.ListViewItemStates.Selected) != 0);
+                Draw(viewControls[j], items[j], rectItem, graphics, (states & CustomListView.ListViewItemStates.Selected) != 0);
         }
 
         private void Draw(ControlInfo c, string s, RectangleF rectItem, Graphics graphics, bool selected)

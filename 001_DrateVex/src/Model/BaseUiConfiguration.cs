@@ -38,7 +38,7 @@ namespace DrateVex.Model
 
 		public bool AllowToChangeLocation = true;
 
-		public int AllowOverPick = 0;
+		public int AllowOverPick = OverPickMode.NotAllowed;
 
 		public bool UseLargeItemInfo = false;
 
@@ -61,13 +61,12 @@ namespace DrateVex.Model
 		}
 
 		/// <summary>
-		/// The first entry is the enum's default value, whose text here is the empty string from
-		/// the default case.
+		/// Complete Line comes first, then the resets, refresh, exit and back.
 		/// </summary>
 		public virtual MenuAction[] GetMenuActions()
 		{
 			return new MenuAction[] {
-			  default(MenuAction),
+			  MenuAction.CompleteLine,
 			  MenuAction.ResetLinePickings,
 			  MenuAction.ResetOrderPickings,
 			  MenuAction.RefreshOrder,

@@ -18,14 +18,13 @@ namespace DrateVex.Model
             Font bfTarget = new Font("Arial", 10, FontStyle.Bold);
             Font smallFont = new Font("Arial", 13, FontStyle.Regular);
 
-            var res = new[]
+            return new[]
                 {
                     new ControlInfo(bfLocation, Color.LightSkyBlue, Color.Black, new RectangleF(0, 2, 220, 19)),
                     new ControlInfo(bfItem, Color.Orange, Color.Black, new RectangleF(0, 22, 62, 21)),
                     new ControlInfo(bfTarget, Color.LightSkyBlue, Color.Black, new RectangleF(0, 44, 62, 15)),
                     new ControlInfo(smallFont, Color.LightGreen, Color.Black, new RectangleF(63, 21, 157, 44)), 
                 };
-            return res;
         }
     }
 }

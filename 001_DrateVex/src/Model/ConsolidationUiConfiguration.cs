@@ -1,6 +1,7 @@
 /*
- * Supplies the consolidation picking screen's settings: it starts with AllowOverPick set to 1 and
- * offers a menu of line reset, order reset, exit and back, each with a label and a description.
+ * Supplies the consolidation picking screen's settings: it starts with AllowOverPick set to Prompt
+ * and offers a menu of hide line, line reset, order reset, exit and back, each with a label and a
+ * description.
  */
 namespace DrateVex.Model
 {
@@ -10,15 +11,14 @@ namespace DrateVex.Model
 
         public ConsolidationUiConfiguration()
         {
-            AllowOverPick = 1;
+            AllowOverPick = OverPickMode.Prompt;
         }
 
         public override MenuAction[] GetMenuActions()
         {
-            // The first slot holds the enum's default value rather than a named action.
             return new[]
                    {
-                       default(MenuAction),
+                       MenuAction.CompleteLine,
                        MenuAction.ResetLinePickings,
                        MenuAction.ResetOrderPickings,
                        MenuAction.ExitPicking,

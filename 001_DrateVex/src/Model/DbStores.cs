@@ -2,7 +2,6 @@ using System.IO;
 using DrateVex.Common;
 using DrateVex.Config;
 using DrateVex.Model;
-using DrateVex.Common;
 
 namespace DrateVex.Model
 {

@@ -10,8 +10,6 @@ using DrateVex;
 using DrateVex.Common;
 using DrateVex.Config;
 using DrateVex.Barcode;
-using DrateVex.Common;
-using DrateVex.Config;
 using DrateVex.Device;
 
 #endregion
@@ -737,10 +735,10 @@ namespace DrateVex.Model
 
         private void btnLocation_Click(object sender, EventArgs e)
         {
-            HandleClick(sender, Location);
+            HandleClick(sender, LocationClick);
         }
 
-        private void Location()
+        private void LocationClick()
         {
             LocationMaster location = LocationHelper.SelectLocation(_order.GetMessage(OrderMessage.SelectLocation),
                                                                     _line.GetPickLocations());
@@ -902,7 +900,7 @@ namespace DrateVex.Model
         {
             // Enter with an empty quantity does nothing. The barcode translation state is reset
             // because this entry is keyed by hand.
-            if ((e.KeyValue != 13) || (tbQty.Text == ""))
+            if ((e.KeyValue != (int)Keys.Enter) || (tbQty.Text == ""))
                 return;
 
             _pick.PickEntry = "M";
@@ -912,7 +910,7 @@ namespace DrateVex.Model
 
         private void tbSerial_KeyDown(object sender, KeyEventArgs e)
         {
-            if (e.KeyValue != 13)
+            if (e.KeyValue != (int)Keys.Enter)
                 return;
             _pick.PickEntry = "M";
             HandleClick(sender, SerialEntered);
@@ -1034,16 +1032,16 @@ namespace DrateVex.Model
 
         public void HandleOverPicks()
         {
-            // AllowOverPick 1 asks the user, 2 allows the over-pick silently, and any other value
-            // rejects it with OverPickedException.
-            if (_uiconfig.AllowOverPick == 1)
+            // AllowOverPick Prompt asks the user, Allow allows the over-pick silently, and any other
+            // value rejects it with OverPickedException.
+            if (_uiconfig.AllowOverPick == OverPickMode.Prompt)
             {
                 if (!FormMessage.YesNo(_order.GetMessage(OrderMessage.PromptToAllowOverpick)))
                 {
                     throw (new CancelException());
                 }
             }
-            else if (_uiconfig.AllowOverPick == 2)
+            else if (_uiconfig.AllowOverPick == OverPickMode.Allow)
             {
                 return;
             }
@@ -1122,7 +1120,7 @@ namespace DrateVex.Model
         private void QtyEntered()
         {
             // Missing fields are gathered from both the quantity parse and the line's own check,
-            // so the user sees every gap in one message rather than one per attempt.
+            // so the user sees every missing field in one message rather than one per attempt.
             NeedMoreDataException needMoreDataException = new NeedMoreDataException();
 
             try

@@ -91,8 +91,8 @@ namespace DrateVex.Model
 
         private void tbDataEntry_KeyDown(object sender, KeyEventArgs e)
         {
-            // KeyValue 13 is Enter. Blank or whitespace-only text is ignored.
-            if(e.KeyValue == 13 && tbDataEntry.Text.Trim() != "")
+            // Blank or whitespace-only text is ignored.
+            if(e.KeyValue == (int)Keys.Enter && tbDataEntry.Text.Trim() != "")
             {
                 // Translation state is cleared so typed text is not combined with an earlier
                 // partial scan.
@@ -136,7 +136,7 @@ namespace DrateVex.Model
         protected override void OnBarcode(string barcode, string symbology)
         {
             var timer = new PTimer(this, "OnBarcode");
-            var outOfStockNoPick = false;
+            var overPicked = false;
 
             try
             {
@@ -255,7 +255,7 @@ namespace DrateVex.Model
                     {
                         // Only noted here, so a later matching line can still take the pick. The
                         // error is raised after the loop only if no line accepted it.
-                        outOfStockNoPick = true;        //An item has not been correctly picked
+                        overPicked = true;        //An item has not been correctly picked
                     }
                     catch (NoEnoughInventoryForThePickException)
                     {
@@ -268,7 +268,7 @@ namespace DrateVex.Model
                     }
                 }
 
-                if (outOfStockNoPick)
+                if (overPicked)
                 {
                     throw (new OverPickedException());
                 }
@@ -433,21 +433,21 @@ namespace DrateVex.Model
                     break;
 
                 case MenuAction.CompleteLine:
-                    var slm = GetSelectedLine();
-                    if (slm == null)
+                    var selectedLine = GetSelectedLine();
+                    if (selectedLine == null)
                         return;
-                    if (slm.IsCompleted())
+                    if (selectedLine.IsCompleted())
                         { FormMessage.Error(_order.GetMessage(OrderMessage.LineAlreadyCompleted), 3); }
                     else
                     {
                         // The format arguments are line code, required, picked and remaining. For
                         // example, 10 required and 7 picked gives 3 remaining.
-                        var msg4 = string.Format(_order.GetMessage(OrderMessage.CompleteLinePrompt), slm.GetLineCode(), slm.GetQtyRequired(), slm.GetQtyPicked(), (slm.GetQtyRequired() - slm.GetQtyPicked()));
+                        var msg4 = string.Format(_order.GetMessage(OrderMessage.CompleteLinePrompt), selectedLine.GetLineCode(), selectedLine.GetQtyRequired(), selectedLine.GetQtyPicked(), (selectedLine.GetQtyRequired() - selectedLine.GetQtyPicked()));
                         if (FormMessage.YesNo(msg4))
                         {
                             // Forcing completion goes through OnItemCompleted, so finishing the
                             // last open line also submits the order.
-                            slm.Complete();
+                            selectedLine.Complete();
                             OnItemCompleted();
                         }
                     }
@@ -589,9 +589,8 @@ namespace DrateVex.Model
             timer.Take(3);
 
             // One detail form is created with this form and reused for every manual pick.
-            var detailform = _detailForm;
             timer.Take(4);
-            detailform.Execute(sl, ref tempPick);
+            _detailForm.Execute(sl, ref tempPick);
             timer.Take(5);
 
             timer.Take(6);
