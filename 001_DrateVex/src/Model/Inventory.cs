@@ -116,8 +116,8 @@ System.Windows.Forms.CustomListView.ListViewItemStates states) {
                 LocationSequence = LocationSequence
             };
         }
-        public static IEnumerable<Inventory> Load(DbStores.DataStore ds, ItemMaster i) {
-            return Load(ds, i.ItemCode);
+        public static IEnumerable<Inventory> Load(DbStores.DataStore ds, ItemMaster item) {
+            return Load(ds, item.ItemCode);
         }
         /// <summary>
         /// Returns every stock row for the item across all warehouses and locations.

@@ -94,9 +94,9 @@ namespace DrateVex.Model
             return AdjustNumber(picks.Sum(i => GetBaseQty(i)));
         }
 
-        internal double GetAdjustedBaseQty(IEnumerable<Inventory> picks)
+        internal double GetAdjustedBaseQty(IEnumerable<Inventory> inventory)
         {
-            return AdjustNumber(picks.Sum(i => GetBaseQty(i)));
+            return AdjustNumber(inventory.Sum(i => GetBaseQty(i)));
         }
 
         internal double GetBaseQty(IPick p)
@@ -231,70 +231,70 @@ namespace DrateVex.Model
         /// so the user sees every missing detail at once. Only expiry and batch can be waived
         /// through the options.
         /// </summary>
-        internal void ValidatePick(IPick pick, ValidationOption v)
+        internal void ValidatePick(IPick pick, ValidationOption options)
         {
-            var m = new NeedMoreDataException();
+            var needMoreData = new NeedMoreDataException();
             if (IsPhysicalItem())
             {
                 // A non-physical item, such as FakeItemMaster, needs no location; otherwise both
                 // warehouse and location must be set.
                 if (string.IsNullOrEmpty(pick.Location) || string.IsNullOrEmpty(pick.Warehouse))
                 {
-                    m.NeededFields.Add("location");
+                    needMoreData.NeededFields.Add("location");
                 }
             }
             if (SerialTracked > 0)
             {
                 if (string.IsNullOrEmpty(pick.SerialNo))
                 {
-                    m.NeededFields.Add("serial number");
+                    needMoreData.NeededFields.Add("serial number");
                 }
             }
             if (ExpiryTracked > 0)
             {
-                if (!pick.ExpiryDate.HasValue && ((v & ValidationOption.IgnoreItemExpiry) == 0))
+                if (!pick.ExpiryDate.HasValue && ((options & ValidationOption.IgnoreItemExpiry) == 0))
                 {
-                    m.NeededFields.Add("expiry date");
+                    needMoreData.NeededFields.Add("expiry date");
                 }
             }
             if (ColourTracked > 0)
             {
                 if (string.IsNullOrEmpty(pick.ItemColour))
                 {
-                    m.NeededFields.Add("colour");
+                    needMoreData.NeededFields.Add("colour");
                 }
             }
             if (SizeTracked > 0)
             {
                 if (string.IsNullOrEmpty(pick.ItemSize))
                 {
-                    m.NeededFields.Add("size");
+                    needMoreData.NeededFields.Add("size");
                 }
             }
             if (GradeTracked > 0)
             {
                 if (string.IsNullOrEmpty(pick.ItemGrade))
                 {
-                    m.NeededFields.Add("grade");
+                    needMoreData.NeededFields.Add("grade");
                 }
             }
             if (RevisionTracked > 0)
             {
                 if (string.IsNullOrEmpty(pick.RevisionNo))
                 {
-                    m.NeededFields.Add("revision");
+                    needMoreData.NeededFields.Add("revision");
                 }
             }
             if (BatchTracked > 0)
             {
-                if (string.IsNullOrEmpty(pick.BatchNo) && ((v & ValidationOption.IgnoreItemBatch) == 0))
+                if (string.IsNullOrEmpty(pick.BatchNo) && ((options & ValidationOption.IgnoreItemBatch) == 0))
                 {
-                    m.NeededFields.Add("batch");
+                    needMoreData.NeededFields.Add("batch");
                 }
             }
-            if (m.NeededFields.Count > 0) // invalid
+            if (needMoreData.NeededFields.Count > 0) // invalid
             {
-                throw m;
+                throw needMoreData;
             }
         }
 
@@ -311,22 +311,21 @@ namespace DrateVex.Model
             if (exactBarcode != null)
             {
                 bi = exactBarcode;
-                var r = Load(store, exactBarcode.ItemCode);
-                return r;
+                return Load(store, exactBarcode.ItemCode);
             }
             // search itemcode
-            var itemcode = Load(store, barcode);
+            var item = Load(store, barcode);
 
-            if (itemcode==null)
+            if (item==null)
             {
                 // search item barcode
-                var itembarcode = DbStores.Stores[store].Select<ItemMaster>("ItemBarcode", barcode, true).FirstOrDefault();
-                if (itembarcode != null)
+                var barcodeItem = DbStores.Stores[store].Select<ItemMaster>("ItemBarcode", barcode, true).FirstOrDefault();
+                if (barcodeItem != null)
                 {
-                    itemcode = Load(store, itembarcode.ItemCode);
+                    item = Load(store, barcodeItem.ItemCode);
                 }
             }
-            return itemcode;
+            return item;
         }
         #region Arrangement
 
@@ -338,9 +337,9 @@ namespace DrateVex.Model
         /// </summary>
         internal static ItemMaster Load(DbStores.DataStore store, string itemid)
         {
-            var x = DbStores.Stores[store].LoadCached<ItemMaster>(itemid);
-            if (x!=null) x.Store = store;
-            return x;
+            var item = DbStores.Stores[store].LoadCached<ItemMaster>(itemid);
+            if (item!=null) item.Store = store;
+            return item;
         }
 
         /// <summary>
@@ -543,13 +542,13 @@ namespace DrateVex.Model
             foreach (var p in picks)
             {
                 IPick p1 = p;
-                var r = sum.Where(l => l.WarehouseCode == p1.Warehouse && l.LocationCode == p1.Location);
+                var matches = sum.Where(l => l.WarehouseCode == p1.Warehouse && l.LocationCode == p1.Location);
 
-                foreach(InventorySummary b in r)
+                foreach(InventorySummary summary in matches)
                 {
                     // Every summary row matching the pick's warehouse and location is reduced, and
                     // a result can go negative.
-                    b.Qty -= GetBaseQty(p);
+                    summary.Qty -= GetBaseQty(p);
                 }
             }
         }
@@ -561,11 +560,11 @@ namespace DrateVex.Model
             foreach (var p in allPicks)
             {
                 IPick p1 = p;
-                var r = sum.Where(l => l.WarehouseCode == p1.Warehouse && l.LocationCode == p1.Location);
+                var matches = sum.Where(l => l.WarehouseCode == p1.Warehouse && l.LocationCode == p1.Location);
 
-                foreach (InventorySummary b in r)
+                foreach (InventorySummary summary in matches)
                 {
-                    b.Qty -= GetBaseQty(p);
+                    summary.Qty -= GetBaseQty(p);
                     // Only the first matching location is reduced per pick. Rows whose quantity is
                     // 0 or below are then dropped, and the rest are sorted by location sequence.
                     break;
@@ -601,20 +600,20 @@ namespace DrateVex.Model
 
         internal int GetNextPickLocationSequence(IPickableLine line)
         {
-            int loc = int.MaxValue;
+            int sequence = int.MaxValue;
             // Once cached, the sequence is not recomputed even if the picks change;
             // UpdateLocationSequence forces the cache to 1.
             if (_oldSequence != -1)
             {
                 return _oldSequence;
             }
-            InventorySummary v = GetNextPickLocation(line);
-            if (v != null)
+            InventorySummary nextLocation = GetNextPickLocation(line);
+            if (nextLocation != null)
             {
-                loc = v.GetLocationSequence();
+                sequence = nextLocation.GetLocationSequence();
             }
-            _oldSequence = loc;
-            return loc;
+            _oldSequence = sequence;
+            return sequence;
         }
 
         internal void UpdateLocationSequence()
@@ -660,14 +659,14 @@ namespace DrateVex.Model
         internal string GetSmallestUom()
         {
             string uom = ItemUnit;
-            double sqn = 1;
+            double smallestFactor = 1;
             foreach (ItemUnits unit in ItemUnits)
             {
                 if (unit.ConversionFactor.HasValue)
                 {
-                    if (unit.ConversionFactor < sqn)
+                    if (unit.ConversionFactor < smallestFactor)
                     {
-                        sqn = unit.ConversionFactor.HasValue? (double) unit.ConversionFactor: 1;
+                        smallestFactor = unit.ConversionFactor.HasValue? (double) unit.ConversionFactor: 1;
                         uom = unit.ToUnit;
                     }
                 }

@@ -234,10 +234,10 @@ namespace DrateVex.Model
             JobTasks task = Tasks.FirstOrDefault();
             if (Tasks.Length > 1)
             {
-                DrateVex.Common.FormSelect x = new DrateVex.Common.FormSelect();
-                x.SetDataRows(2);
-                task = x.Execute("Select Task", Tasks) as JobTasks;
-                x.Dispose();
+                DrateVex.Common.FormSelect form = new DrateVex.Common.FormSelect();
+                form.SetDataRows(2);
+                task = form.Execute("Select Task", Tasks) as JobTasks;
+                form.Dispose();
                 if (task == null)
                 {
                     throw new CancelException();

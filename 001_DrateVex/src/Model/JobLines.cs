@@ -61,16 +61,16 @@ namespace DrateVex.Model
             // Only stock lines have an item master with on-hand quantity and pick locations.
             if (lineType == LineType.Item)
             {
-                var nextPickLayer = this.GetItemMaster().GetNextPickLocation(this);
+                var nextPickLocation = this.GetItemMaster().GetNextPickLocation(this);
 
                 // On-hand figure shown net of what this line has already picked.
                 title = string.Format("# {0} |{1}| QoH:{2:0.##}", this.LineCode, this.LineNumber,
                                       this.GetItemMaster().GetOnHandQty() - this.GetQtyPicked());
 
                 // No next location is shown as a placeholder instead of failing.
-                location = nextPickLayer == null
+                location = nextPickLocation == null
                     ? "--- n/a ----"
-                    : string.Format("{0} ({1:0.00})", nextPickLayer.LocationCode, nextPickLayer.Qty);
+                    : string.Format("{0} ({1:0.00})", nextPickLocation.LocationCode, nextPickLocation.Qty);
             }
             else
             {

@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Data.SqlTypes;
-using DrateVex.Common;
 using DrateVex.Common;
 using System.Collections.Generic;
 

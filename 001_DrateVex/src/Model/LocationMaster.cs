@@ -110,13 +110,13 @@ namespace DrateVex.Model
 			LocationMaster l = new LocationMaster();
 			// Anything after a second colon is dropped, so "W1:A:01" decodes to location "A".
 			// Values are trimmed, and a string with no colon throws.
-			string[] stra = location.Split(':');
+			string[] parts = location.Split(':');
 
-			if (stra.Length < 2)
+			if (parts.Length < 2)
 				throw new Exception("Invalid location code specified");
 
-			l.WarehouseCode = stra[0].Trim();
-			l.LocationCode = stra[1].Trim();
+			l.WarehouseCode = parts[0].Trim();
+			l.LocationCode = parts[1].Trim();
 			return l;
 		}
 		public override string ToString()

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using DrateVex.Common;
-using DrateVex.Common;
 namespace DrateVex.Model
 {
     /// <summary>
@@ -47,10 +46,10 @@ namespace DrateVex.Model
             }
         }
 
-        ResultListSelect OnOrderSelected(object i, ListViewItem lvi, object selectedOrder)
+        ResultListSelect OnOrderSelected(object sender, ListViewItem lvi, object selectedOrder)
         {
             // With no handler attached, picking an order just closes the list and returns it.
-            return this.OnOrderScannedOrSelected == null ? ResultListSelect.SelectAndReturn : this.OnOrderScannedOrSelected(i, selectedOrder as T);
+            return this.OnOrderScannedOrSelected == null ? ResultListSelect.SelectAndReturn : this.OnOrderScannedOrSelected(sender, selectedOrder as T);
         }
 
         void OnReloadOrders(object sender, EventArgs e)
@@ -66,13 +65,13 @@ namespace DrateVex.Model
 
             foreach (ListViewItem lvi in lv.Items)
             {
-                var oo = (BasePickableOrder)lvi.Tag;
+                var order = (BasePickableOrder)lvi.Tag;
 
-                if (oo != null && oo.IsOrderBarcode(barcode))
+                if (order != null && order.IsOrderBarcode(barcode))
                 {
                     lvi.Selected = true;
 
-                    return OnOrderSelected(sender, lvi, oo);
+                    return OnOrderSelected(sender, lvi, order);
                 }
                 else
                 {
@@ -108,7 +107,7 @@ namespace DrateVex.Model
 
                 // Orders are read from local storage; Download fills that storage from the server
                 // beforehand.
-                this.Orders = orders.LoadOrders<T>() as IEnumerable<T>;
+                this.Orders = orders.LoadOrders<T>();
 
                 if (sender is FormSelect2)
                 {

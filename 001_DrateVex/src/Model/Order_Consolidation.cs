@@ -50,14 +50,14 @@ namespace DrateVex.Model
 
 		public override IEnumerable<IPickableLine> GetFilteredLines()
 		{
-			IEnumerable<ConsolidationLines> a = GetLines().Cast<ConsolidationLines>();
+			IEnumerable<ConsolidationLines> lines = GetLines().Cast<ConsolidationLines>();
 
 			if (uiConfiguration.FilterApplied)
-				a = a.Where(l => !l.IsCompleted());
+				lines = lines.Where(l => !l.IsCompleted());
 
 			// Lines are sorted by the sequence of their first remaining pick location. Lines with
 			// no location left sort last.
-			return a.OrderBy(l => l.GetNextPickLocationSequence()).Cast<IPickableLine>();
+			return lines.OrderBy(l => l.GetNextPickLocationSequence()).Cast<IPickableLine>();
 		}
 
 		/// <summary>
@@ -111,12 +111,9 @@ namespace DrateVex.Model
 
 		protected override IEnumerable<IPick> _loadPicks()
 		{
-			IEnumerable<IPick> picks =
-				this.GetPickStore().Store.Select<ConsolidationPickLine>(new FilterCondition[] {
+			return this.GetPickStore().Store.Select<ConsolidationPickLine>(new FilterCondition[] {
 									   new FilterCondition("OrderNumber", this.OrderNumber, FilterCondition.FilterOperator.Equals),
 									   new FilterCondition("ItemCode", GetLineCode(), FilterCondition.FilterOperator.Equals) }, false).Cast<IPick>();
-
-			return picks;
 		}
 
 		public override void AddPick(IPick pick)

@@ -9,25 +9,21 @@ namespace DrateVex.Model
 {
     public class PickStoreFactory : IPickStore
     {
-        private readonly Type[] _t;
+        private readonly Type[] _types;
         public string Filename { get; protected set; }
 
         private static readonly Dictionary<string, SQLiteDataStore> Stores =
             new Dictionary<string, SQLiteDataStore>();
 
-        public PickStoreFactory(Type[] t, DbStores.PickStore store, string id)
+        public PickStoreFactory(Type[] types, DbStores.PickStore store, string id)
         {
-            _t = t;
+            _types = types;
             Filename = ProgramInfo.BaseDirectory + "\\" + store + StripSpecialCharacters(id) + ".db";
         }
 
         internal static string StripSpecialCharacters(string order)
         {
-            var o1 = order.Replace('\\', '-');
-            var o2 = o1.Replace('$', '-');
-            var o3 = o2.Replace('/', '-');
-
-            return o3;
+            return order.Replace('\\', '-').Replace('$', '-').Replace('/', '-');
         }
 
         public void Release()
@@ -58,7 +54,7 @@ namespace DrateVex.Model
             {
                 ConnectionBehavior = ConnectionBehavior.Persistent
             };
-            foreach (var t in _t)
+            foreach (var t in _types)
             {
                 store.AddType(t);
             }
