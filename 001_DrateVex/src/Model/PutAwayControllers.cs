@@ -531,17 +531,17 @@ namespace DrateVex.Model
 
 
 
-        internal void ResetItemHistory(string p)
+        internal void ResetItemHistory(string itemCode)
         {
             // A null or empty item code clears all history. Otherwise only that item's history is
             // cleared. Both paths then reload the history.
-            if (string.IsNullOrEmpty(p))
+            if (string.IsNullOrEmpty(itemCode))
             {
                 GetPickStore().Store.Delete<StocktakePickHistory>();
             }
             else
             {
-                GetPickStore().Store.Delete<StocktakePickHistory>("ItemCode", p);
+                GetPickStore().Store.Delete<StocktakePickHistory>("ItemCode", itemCode);
             }
 
             Initialise();

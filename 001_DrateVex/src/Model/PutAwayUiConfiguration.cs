@@ -41,8 +41,7 @@ namespace DrateVex.Model
         /// </summary>
         public override string GetMenuActionText(MenuAction index)
         {
-            MenuAction a = index;
-            switch (a)
+            switch (index)
             {
                 // Put-away wording replaces the picking terms for the same actions.
                 case MenuAction.CompleteLine:

@@ -82,16 +82,16 @@ namespace DrateVex.Model
 			ItemMaster item = ItemMaster.Find(DataStore, barcode, out bi);
 			if (item == null) return result;
 			
-			QuickTransferLine l2 = new QuickTransferLine() 
+			QuickTransferLine newLine = new QuickTransferLine() 
 			{
 				OrderNumber = OrderNumber,
 				LineCode = item.ItemCode
 			};
-			l2.SetLineOrder(this);
-			result.Add(l2);
+			newLine.SetLineOrder(this);
+			result.Add(newLine);
 			// Concat builds a new sequence each time, so lines accumulate across scans without
 			// mutating the prior enumerable.
-			_lines = _lines.Concat(new[] {l2});
+			_lines = _lines.Concat(new[] {newLine});
 			return result;
 		}
 		

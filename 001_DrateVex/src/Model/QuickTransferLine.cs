@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using DrateVex.Config;
 using DrateVex.Common;
 using DrateVex.Dispatch;
-using DrateVex.Config;
 
 namespace DrateVex.Model
 {
@@ -125,8 +124,8 @@ namespace DrateVex.Model
         /// </summary>
         public override IEnumerable<Inventory> GetInventory()
         {
-            QuickTransferHeader tho = this.GetLineOrder() as QuickTransferHeader;
-            LocationMaster location = tho.GetCurrentLocation();
+            QuickTransferHeader header = this.GetLineOrder() as QuickTransferHeader;
+            LocationMaster location = header.GetCurrentLocation();
 
             return GetItemMaster().ItemInventory.Where(
                     t => t.WarehouseCode == location.WarehouseCode && t.LocationCode == location.LocationCode

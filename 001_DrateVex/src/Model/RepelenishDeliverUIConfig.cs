@@ -15,7 +15,7 @@ namespace DrateVex.Model
         {
             ShowCurrentLocation = false;
             AllowScanPick = false;
-            AllowOverPick = 0;
+            AllowOverPick = OverPickMode.NotAllowed;
             AllowPickFromInventory = true;
             ItemIgnoreLocation = true;
             AllowToExitNonCompletedOrder = true;

@@ -17,9 +17,9 @@ namespace DrateVex.Model
     {
         private Inventory[] _inventory = new Inventory[0]; 
 
-        public ReplenishDeliveryLine(Inventory[] pickLines)
+        public ReplenishDeliveryLine(Inventory[] inventory)
         {
-            _inventory = pickLines;
+            _inventory = inventory;
         }
 
         public override string  GetLineCode()
@@ -72,10 +72,10 @@ namespace DrateVex.Model
             // One distinct expiry date across all rows, e.g. two rows sharing the same date,
             // prefills that date and the full required quantity; mixed dates leave the quantity at
             // 0 for the operator to enter.
-            var batches = this.GetInventory().Select(t => t.ExpiryDate).Distinct().ToArray();
-            if (batches.Any() && batches.Count() == 1)
+            var expiryDates = this.GetInventory().Select(t => t.ExpiryDate).Distinct().ToArray();
+            if (expiryDates.Any() && expiryDates.Count() == 1)
             {
-                line.ExpiryDate = batches.First();
+                line.ExpiryDate = expiryDates.First();
                 line.Qty = GetQtyRequired();
             }
             else
@@ -97,13 +97,13 @@ namespace DrateVex.Model
 
         public override void IsValidPick(IPick pick)
         {
-            double total, qtyReq, qtyPick;
-            total = pick.Qty;
+            double qtyEntered, qtyReq, qtyPick;
+            qtyEntered = pick.Qty;
             qtyReq = GetQtyRequired();
             qtyPick = GetQtyPicked();
             // Both sides use the current culture, so with 3.3333 required a typed 3.33 matches
             // "3.33" and becomes exactly 3.3333, leaving no fractional remainder.
-            if (total.ToString() == string.Format("{0:0.##}", qtyReq))
+            if (qtyEntered.ToString() == string.Format("{0:0.##}", qtyReq))
                 pick.Qty = qtyReq;
 
             // The same snapping against the remaining quantity, required minus already picked.

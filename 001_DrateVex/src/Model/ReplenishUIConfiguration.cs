@@ -1,7 +1,7 @@
 /*
  * Sets the replenish screen's behaviour: pallets, exiting and filtering are allowed, batch and
- * expiry handling follow program settings, and the menu offers line and order resets, refresh,
- * submit, exit and back, each with a caption and a hint.
+ * expiry handling follow program settings, and the menu offers hide line, line and order resets,
+ * refresh, submit, exit and back, each with a caption and a hint.
  */
 using System.Linq;
 using DrateVex.Config;
@@ -29,7 +29,7 @@ namespace DrateVex.Model
             this.ItemBatchHandledByServer = ProgramSettings.Instance.Replenish_AutoPickBatch;
             this.ItemExpiryHandledByServer = ProgramSettings.Instance.Replenish_AutoPickExpiryDate;
 
-            this.AllowOverPick = 2;
+            this.AllowOverPick = OverPickMode.Allow;
             this.UseLargeItemInfo = true;
         }
 
@@ -43,7 +43,7 @@ namespace DrateVex.Model
         public override MenuAction[] GetMenuActions()
         {
             return new MenuAction[] {
-                default(MenuAction),
+                MenuAction.CompleteLine,
                 MenuAction.ResetLinePickings,
                 MenuAction.ResetOrderPickings,
                 MenuAction.RefreshOrder,
@@ -56,8 +56,8 @@ namespace DrateVex.Model
 
         public override string GetMenuActionText(MenuAction index)
         {
-            // Each text is a caption and a hint joined by '|'; CompleteLine has a text here though
-            // GetMenuActions does not list it, and any other action falls back to the base text.
+            // Each text is a caption and a hint joined by '|'; any other action falls back to the
+            // base text.
             switch (index)
             {
                 case MenuAction.CompleteLine:

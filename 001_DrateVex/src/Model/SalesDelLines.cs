@@ -121,11 +121,11 @@ namespace DrateVex.Model
 					// Units always count as matching; expiry and batch are also ignored when the
 					// server handles them.
 					PickHelper.Compare compare = PickHelper.Compare.IgnoreUnit;
-					var gs = GetLineOrder().GetUiConfiguration();
+					var uiConfig = GetLineOrder().GetUiConfiguration();
 
-					if (gs.ItemExpiryHandledByServer)
+					if (uiConfig.ItemExpiryHandledByServer)
 						compare |= PickHelper.Compare.IgnoreExpiry;
-					if (gs.ItemBatchHandledByServer)
+					if (uiConfig.ItemBatchHandledByServer)
 						compare |= PickHelper.Compare.IgnoreBatch;
 
 					var avlQty = im.GetAvailableInventoryForAPick(pick, ((SalesDeliveryHeader)GetLineOrder()).GetItemPicks(GetLineCode()), this.GetInventory(), compare);

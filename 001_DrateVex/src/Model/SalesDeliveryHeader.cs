@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DrateVex.Config;
 using DrateVex.Common;
-using DrateVex.Config;
 using DrateVex.Dispatch;
 
 namespace DrateVex.Model
@@ -178,10 +177,10 @@ namespace DrateVex.Model
 
                     if (pos != -1)
                     {
-                        var son = fullorder.Substring(pos + 1, fullorder.Length - pos - 2);
-                        var son2 = fullorder.Substring(0, pos).Trim();
-                        delivery = int.Parse(son);
-                        order = son2;
+                        var deliveryPart = fullorder.Substring(pos + 1, fullorder.Length - pos - 2);
+                        var orderPart = fullorder.Substring(0, pos).Trim();
+                        delivery = int.Parse(deliveryPart);
+                        order = orderPart;
                         return;
                     }
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using DrateVex.Common;
-using DrateVex.Common;
 using DrateVex.Config;
 using OpenNETCF.ORM;
 
@@ -106,8 +105,7 @@ namespace DrateVex.Model
           _categoryLines = PackLines.Where(a => a.Category == PickCategory).ToArray();
         lines = _categoryLines;
       }
-      var l = lines.Cast<IPickableLine>();
-      return l;
+      return lines.Cast<IPickableLine>();
     }
 
     /// <summary>

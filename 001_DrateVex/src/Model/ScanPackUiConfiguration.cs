@@ -31,7 +31,7 @@ namespace DrateVex.Model
 		}
 
 		/// <summary>
-		/// Packing offers no refresh, and no empty default entry at the start.
+		/// Packing offers no refresh, and no Complete Line entry at the start.
 		/// </summary>
 		public override MenuAction[] GetMenuActions()
 		{

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using DrateVex.Config;
 using DrateVex.Common;
 using DrateVex.Dispatch;
-using DrateVex.Config;
 
 namespace DrateVex.Model
 {

@@ -136,23 +136,23 @@ namespace DrateVex.Model
             {
                 foreach (var i in this.PickHeader.GetPicks())
                 {
-                    var ii = i.Copy<TransferPickLine>();
+                    var copy = i.Copy<TransferPickLine>();
 
                     // The copy gets a fresh Id so it can be stored next to the source pick without
                     // clashing.
-                    ii.Id = Counter.GenerateId();
+                    copy.Id = Counter.GenerateId();
 
-                    ii.OrderNumber = this.OrderNumber;
+                    copy.OrderNumber = this.OrderNumber;
 
-                    ii.Location = destinationLocation.LocationCode;
+                    copy.Location = destinationLocation.LocationCode;
 
-                    ii.Warehouse = destinationLocation.WarehouseCode;
+                    copy.Warehouse = destinationLocation.WarehouseCode;
 
                     // Zero-quantity picks are skipped; IsSame is used here rather than == for the
                     // comparison with 0.
-                    if (!ItemMaster.IsSame(ii.Qty, 0))
+                    if (!ItemMaster.IsSame(copy.Qty, 0))
                     {
-                        GetPickStore().Store.Insert(ii);
+                        GetPickStore().Store.Insert(copy);
                     }
                 }
             }

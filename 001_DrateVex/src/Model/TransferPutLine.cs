@@ -51,12 +51,12 @@ namespace DrateVex.Model
             return (GetLineOrder() as TransferPutHeader).GetItemInventory(this.GetLineCode());
         }
 
-        public TransferPutLine(TransferLine l) : base()
+        public TransferPutLine(TransferLine transferLine) : base()
         {
-            this._pickline = l;
+            this._pickline = transferLine;
             // The item master is copied from the transfer line so that unit and quantity logic in
             // the base class works from the start.
-            this.SetItemMaster(l.GetItemMaster());
+            this.SetItemMaster(transferLine.GetItemMaster());
         }
 
         protected override IEnumerable<IPick> _loadPicks()
@@ -84,12 +84,12 @@ namespace DrateVex.Model
 
         public override IEnumerable<LocationMaster> GetPickLocations()
         {
-            var line = GetLineOrder() as TransferPutHeader;
+            var header = GetLineOrder() as TransferPutHeader;
 
-            LocationMaster currentLocation = line.PickHeader.GetCurrentLocation();
+            LocationMaster currentLocation = header.PickHeader.GetCurrentLocation();
 
-            // Every known location except the transfer's current location, in the same warehouse,
-            // is offered as a destination.
+            // Every known location except the transfer's current location (same warehouse and
+            // location code) is offered as a destination.
             return LocationHelper.Locations.Where(l => !(l.WarehouseCode == currentLocation.WarehouseCode && l.LocationCode == currentLocation.LocationCode));
         }
 
@@ -112,9 +112,9 @@ namespace DrateVex.Model
                 pick.Qty = this.GetQtyRequired() - this.GetQtyPicked();
             }
 
-            var line = GetLineOrder() as TransferPutHeader;
+            var header = GetLineOrder() as TransferPutHeader;
 
-            LocationMaster currentLocation = line.PickHeader.GetCurrentLocation();
+            LocationMaster currentLocation = header.PickHeader.GetCurrentLocation();
 
             // A put-away into the same warehouse and location it came from is rejected before the
             // base checks run.

@@ -9,7 +9,7 @@ namespace DrateVex.Model
             ShowCurrentLocation = LocationHelper.IsOrderLocation(
                     ProgramSettings.Instance.Transfer_Dst_Location);
             AllowScanPick = true;
-            AllowOverPick = 0;
+            AllowOverPick = OverPickMode.NotAllowed;
             AllowPickFromInventory = true;
             ItemIgnoreLocation = true;
             AllowToExitNonCompletedOrder = true;
