@@ -10,8 +10,6 @@ using DrateVex.Common;
 using DrateVex.Config;
 using DrateVex.DataComms;
 using DrateVex.Model;
-using DrateVex.Common;
-using DrateVex.Config;
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -86,10 +84,10 @@ namespace DrateVex.Dispatch
                     // example, with categories A and B, picking A leaves B, so the loop asks
                     // again; once none remain, or the order has left the list, the flow returns.
                     _orderHelper.Download(frm, currentOrder);
-                    var r = _orderHelper.Orders.Where(t => currentOrder.OrderNumber == t.OrderNumber).FirstOrDefault();
-                    if (r == null)
+                    var refreshedOrder = _orderHelper.Orders.Where(t => currentOrder.OrderNumber == t.OrderNumber).FirstOrDefault();
+                    if (refreshedOrder == null)
                         return ResultListSelect.DoNothing;
-                    currentOrder = r;
+                    currentOrder = refreshedOrder;
                     currentOrder.Initialise();
                     if (currentOrder.Categories.Any())
                         continue;

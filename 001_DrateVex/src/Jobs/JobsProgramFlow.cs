@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 using DrateVex.Common;
 using DrateVex.DataComms;
-using DrateVex.Common;
 using DrateVex.Config;
-using DrateVex.DataComms;
 using DrateVex.Model;
 using DrateVex.Device;
 using DrateVex.Registration;
@@ -113,8 +111,7 @@ namespace DrateVex.Jobs
             {
                 using (FormPickLines frmPickLines = new FormPickLines())
                 {
-                    bool isDone = frmPickLines.Execute(string.Format(@"Job {0}", currentOrder.GetOrderNumber()), currentOrder);
-                    return isDone;
+                    return frmPickLines.Execute(string.Format(@"Job {0}", currentOrder.GetOrderNumber()), currentOrder);
                 }
             }
             catch (Exception e)

@@ -9,7 +9,6 @@
 using DrateVex.Common;
 using DrateVex.DataComms;
 using DrateVex.Model;
-using DrateVex.Common;
 using DrateVex.Config;
 using OpenNETCF.ORM;
 using System;
@@ -77,15 +76,15 @@ namespace DrateVex.Receivals
                             continue;
                         case State.SelectDestinationLocation:
                             var loc = ProgramSettings.Instance.Receiving_Location;
-                            LocationMaster l;
+                            LocationMaster location;
                             // A prompt setting asks the user; cancelling still proceeds to
                             // processing, only without a location set on the order.
                             if (LocationHelper.IsPromptLocation(loc))
                             {
-                                l = LocationHelper.SelectLocation("Select Rcv. Location");
-                                if (l != null)
+                                location = LocationHelper.SelectLocation("Select Rcv. Location");
+                                if (location != null)
                                 {
-                                    _currentOrder.SetCurrentLocation(l);
+                                    _currentOrder.SetCurrentLocation(location);
                                     _state = State.ProcessOrder;
                                     continue;
                                 }
@@ -106,13 +105,13 @@ namespace DrateVex.Receivals
                             }
                             // Any other value is treated as a coded location; if it cannot be
                             // decoded the flow stops and shows the configured value in an error.
-                            l = LocationHelper.Decode(loc);
-                            if (l == null)
+                            location = LocationHelper.Decode(loc);
+                            if (location == null)
                             {
                                 FormMessage.Error(string.Format("Incorrect receive location has been configured! \nL/C:{0}", loc), 5);
                                 return;
                             }
-                            _currentOrder.SetCurrentLocation(l);
+                            _currentOrder.SetCurrentLocation(location);
                             _state = State.ProcessOrder;
                             continue;
                         case State.ProcessOrder:
@@ -142,7 +141,7 @@ namespace DrateVex.Receivals
         /// <summary>
         /// Any chosen row closes the list and returns its order.
         /// </summary>
-        private ResultListSelect OnOrderSelected(object i, System.Windows.Forms.ListViewItem lvi, object selectedOrder)
+        private ResultListSelect OnOrderSelected(object sender, System.Windows.Forms.ListViewItem lvi, object selectedOrder)
         {
             return ResultListSelect.SelectAndReturn;
         }

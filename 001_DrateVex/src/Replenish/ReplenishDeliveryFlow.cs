@@ -58,7 +58,7 @@ namespace DrateVex.Replenish
             }
         }
 
-        private void OnLoadData(ReplenishDeliveryHeader _currentPickOrder)
+        private void OnLoadData(ReplenishDeliveryHeader order)
         {
             // Copied once so that the whole callback, including its error path, clears the same
             // form's progress text.

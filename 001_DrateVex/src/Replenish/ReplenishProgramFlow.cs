@@ -85,9 +85,7 @@ namespace DrateVex.Replenish
                 // Initialise runs before the form sees the order; the form is disposed on every
                 // path, also when the load or Execute throws.
                 order.Initialise();
-                var result = form.Execute("Replenish", order);
-
-                return result;
+                return form.Execute("Replenish", order);
             }
         }
     }

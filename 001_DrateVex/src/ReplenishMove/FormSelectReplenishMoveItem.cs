@@ -156,8 +156,8 @@ namespace DrateVex.ReplenishMove
 
         private void tbEntry_KeyDown(object sender, KeyEventArgs e)
         {
-            // Key code 13 is Enter; blank or whitespace-only entries are ignored.
-            if (e.KeyValue == 13 && tbEntry.Text.Trim() != "")
+            // Blank or whitespace-only entries are ignored.
+            if (e.KeyValue == (int)Keys.Enter && tbEntry.Text.Trim() != "")
             {
                 BarcodeTranslation.Reset();
                 OnBarcode(tbEntry.Text.Trim());
@@ -172,9 +172,9 @@ namespace DrateVex.ReplenishMove
             OnBarcode(barcode);
         }
 
-        private void OnBarcode(string p)
+        private void OnBarcode(string barcode)
         {
-            if (p == "")
+            if (barcode == "")
                 return;
             try
             {
@@ -185,12 +185,12 @@ namespace DrateVex.ReplenishMove
                 _rrh = new ReplenishMoveHeader();
                 t.Take(2);
                 IBarcodeInfo barcodeInfo;
-                ItemMaster item = _rrh.FindItemByBarcode(p, out barcodeInfo);
+                ItemMaster item = _rrh.FindItemByBarcode(barcode, out barcodeInfo);
                 // A miss shows the searched text and beeps but leaves the form open.
                 if (item == null)
                 {
                     ProgressMessage = "";
-                    lblSearchResultMessage.Text = "Item not found!\n" + p;
+                    lblSearchResultMessage.Text = "Item not found!\n" + barcode;
                     Beeper.BeepBad();
                     return;
                 }

@@ -9,8 +9,6 @@ using DrateVex.Common;
 using DrateVex.Config;
 using DrateVex.DataComms;
 using DrateVex.Model;
-using DrateVex.Common;
-using DrateVex.Config;
 using System;
 using System.Linq;
 using System.Windows.Forms;

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using DrateVex.Common;
 using DrateVex.Config;
 using DrateVex.Model;
-using DrateVex.Common;
-using DrateVex.Config;
 
 namespace DrateVex.Stocktake
 {
@@ -92,7 +90,7 @@ namespace DrateVex.Stocktake
             return o;
         }
 
-        private ResultListSelect OnOrderSelected(object i, ListViewItem lvi, object selectedOrder)
+        private ResultListSelect OnOrderSelected(object sender, ListViewItem lvi, object selectedOrder)
         {
             return ResultListSelect.SelectAndReturn;
         }

@@ -3,7 +3,6 @@ using System.Linq;
 using DrateVex.Common;
 using DrateVex.Model;
 using System.Windows.Forms;
-using DrateVex.Common;
 using DrateVex.QuickTransfer;
 
 
@@ -119,10 +118,10 @@ namespace DrateVex.Transfer
                 _qth = new QuickTransferHeader("TRANSACTION_RESULT", im, sourceLocation);
                 _qth.ResetPickings();
 
-                QuickTransferLine l = new QuickTransferLine();
-                l.LineCode = im.ItemCode;
-                l.SetItemMaster(im);
-                l.SetLineOrder(this._qth);
+                QuickTransferLine line = new QuickTransferLine();
+                line.LineCode = im.ItemCode;
+                line.SetItemMaster(im);
+                line.SetLineOrder(this._qth);
 
                 // The same selection as the source check: the earliest-expiring stocked row at the
                 // source location sets the pick's stock attributes.
@@ -135,7 +134,7 @@ namespace DrateVex.Transfer
                     throw new Exception("No inventory found for the selected item.");
                 }
 
-                IPick pick = l.CreatePick(bi);
+                IPick pick = line.CreatePick(bi);
 
                 pick.OrderNumber = "TRANSACTION_RESULT";
                 pick.Location = sourceLocation.LocationCode;
@@ -155,10 +154,10 @@ namespace DrateVex.Transfer
 
                 // The pick is passed by ref, so the dialog may replace it before it reaches
                 // OnPickEntered.
-                bool b = f.Execute(l, ref pick);
+                bool result = f.Execute(line, ref pick);
                 f.Dispose();
 
-                return b;
+                return result;
             }
             catch (Exception ex)
             {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DrateVex.Model;
 using DrateVex.Common;
-using DrateVex.Common;
 
 namespace DrateVex.Transfer
 {
@@ -91,7 +90,7 @@ namespace DrateVex.Transfer
                             try
                             {
                                 _parent.ProgressMessage = "Loading data for transfer.\n\rPlease wait...";
-                                DataComms.DataComms.Instance.GetData(DrateVex.Model.DbStores.DataStore.TransferDbStore, _sourceLocation.ToString());
+                                DataComms.DataComms.Instance.GetData(DataStore, _sourceLocation.ToString());
                                 if (!_currentPickOrder.AnyInventory())
                                 {
                                     _parent.ProgressMessage = "";
@@ -113,11 +112,11 @@ namespace DrateVex.Transfer
                             break;
 //-------------------------------------------
                         case State.TransferFromMenu:
-                            var number = FormMenuPrompt.Execute("Transfer From " + _sourceLocation.LocationCode,
+                            var fromChoice = FormMenuPrompt.Execute("Transfer From " + _sourceLocation.LocationCode,
                                                                  "All from the location|Transfer all items from the location.",
                                                                  "Individual Items|I will choose each item",
                                                                  "Back|Return to Main Menu.");
-                            if (number == 0)
+                            if (fromChoice == 0)
                             {
                                 _parent.ProgressMessage = "Creating records.\n\rPlease wait...";
                                 _currentPickOrder.Initialise();
@@ -134,7 +133,7 @@ namespace DrateVex.Transfer
                                 }
                                 _state = State.TransferToMenu;
                             }
-                            else if (number == 1)
+                            else if (fromChoice == 1)
                             {
                                 _currentPickOrder.Initialise();
                                 _currentPickOrder.ResetPickings();
@@ -149,10 +148,10 @@ namespace DrateVex.Transfer
                         case State.TransferFromDoPickings:
                             try
                             {
-                                var form1 = new FormPickLines();
-                                var transferFromResult = form1.Execute("Transfer Pick",
+                                var pickForm = new FormPickLines();
+                                var transferFromResult = pickForm.Execute("Transfer Pick",
                                                                        _currentPickOrder);
-                                form1.Dispose();
+                                pickForm.Dispose();
                                 _state = (transferFromResult) ? State.TransferToMenu : State.Exit;
                             }
                             catch (Exception ex)
@@ -164,16 +163,16 @@ namespace DrateVex.Transfer
                             break;
 //-------------------------------------------
                         case State.TransferToMenu:
-                            var number2 = FormMenuPrompt.Execute("Transfer To", 
+                            var toChoice = FormMenuPrompt.Execute("Transfer To", 
                                                         "All to one location|Transfer all picked items to one location.",
                                                         "Multiple Locations|I will choose where each item goes.",
                                                         "Back|Return to Pick List.");
-                            if (number2 == 0)
+                            if (toChoice == 0)
                             {
                                 _currentPutOrder.ResetPickings();
                                 _state = State.TransferToSelectLocation;
                             }
-                            else if (number2 == 1)
+                            else if (toChoice == 1)
                             {
                                 _parent.ProgressMessage = "Creating records.\n\rPlease wait...";
                                 _currentPutOrder.ResetPickings();
@@ -213,17 +212,15 @@ namespace DrateVex.Transfer
                             break;
 //-------------------------------------------
                         case State.TransferToDoPickings:
-                            var form2 = new FormPickLines();
-                            var transferToResult = form2.Execute("Transfer Put Away",
+                            var putForm = new FormPickLines();
+                            var transferToResult = putForm.Execute("Transfer Put Away",
                                                     _currentPutOrder);
-                            form2.Dispose();
+                            putForm.Dispose();
                             _state = (transferToResult) ? State.Confirm : State.TransferToMenu;
                             break;
 //-------------------------------------------
                         case State.Confirm:
-                            var theTransactions1 = CreateTransactions();
-                            // An array is used as it is; any other sequence is copied once.
-                            var theTransactions = theTransactions1 as TransferPickLine[] ?? theTransactions1.ToArray();
+                            var theTransactions = CreateTransactions();
                             // Stays in Confirm after an exception so the user sees the
                             // confirmation again; only a confirm or a decline leaves the loop.
                             while (_state == State.Confirm)
@@ -292,11 +289,11 @@ namespace DrateVex.Transfer
 
         private void SaveAndSendTransactions(IEnumerable<TransferPickLine> transactions)
         {
-            var dataTable = _currentPutOrder.GetPickStore().Store;
+            var store = _currentPutOrder.GetPickStore().Store;
             // Removes result rows from an earlier confirm attempt so retries do not duplicate
             // transactions.
-            dataTable.Delete<TransferPickLine>("OrderNumber", TransactionResult);
-            transactions.ToList().ForEach(dataTable.Insert);
+            store.Delete<TransferPickLine>("OrderNumber", TransactionResult);
+            transactions.ToList().ForEach(store.Insert);
             _currentPutOrder.SendPickings();
         }
 
@@ -310,9 +307,8 @@ namespace DrateVex.Transfer
 
             //this part allocates Pick and Put Lines had been similar and initialized by user. 
             var result = new List<PutPick>();
-            foreach (var put1 in puts)
+            foreach (var put in puts)
             {
-                var put = put1;
                 // First pass matches put to pick lines in the same unit, ignoring only location,
                 // taking the smaller of the two quantities each time so neither side goes
                 // negative.
@@ -336,17 +332,15 @@ namespace DrateVex.Transfer
             //results could be some plits in pick and put lines.as the result 120 exc picked and 25 exc 
             //left for all as pick lines and 2 pks put away for 20 exc and one moire pk for 5 exc as a put
 
-            foreach (var putLine in puts)
+            foreach (var put in puts)
             {
-                var put = putLine;
                 if (put.Qty == 0)
                 {
                     continue;
                 }
                 var itemMaster =
                     _currentPickOrder.GetLines().Where(im => put.ItemCode == im.GetLineCode()).Select(im => im.GetItemMaster()).FirstOrDefault();
-                var put1 = put;
-                var possiblePicked = picked.Where(p => PickHelper.Equals(p, put1, PickHelper.Compare.IgnoreLocation | PickHelper.Compare.IgnoreUnit) && p.Qty != 0);
+                var possiblePicked = picked.Where(p => PickHelper.Equals(p, put, PickHelper.Compare.IgnoreLocation | PickHelper.Compare.IgnoreUnit) && p.Qty != 0);
                 foreach (var pick in possiblePicked)
                 {
                     // ItemMaster.IsSame is used for the zero tests here, since conversions can
@@ -379,28 +373,28 @@ namespace DrateVex.Transfer
             // Any put line still holding quantity after both passes had no matching picked stock;
             // the transfer is refused rather than sent unbalanced. A remainder left by unit
             // conversion counts as zero, as in the passes above.
-            var d1 = puts.Where(p => !ItemMaster.IsSame(p.Qty, 0));
-            if (d1.Count() != 0 )
+            var unmatchedPuts = puts.Where(p => !ItemMaster.IsSame(p.Qty, 0));
+            if (unmatchedPuts.Count() != 0 )
             {
                 throw new Exception("Internal Error Material quantity for Picked and Put Away is not equal");
             }
 
             var transactions = new List<TransferPickLine>();
-            foreach (var pick in result)
+            foreach (var putPick in result)
             {
                 // Each transaction starts from the put line, then takes its source from the pick
                 // and its destination from the put, carrying the matched quantity in the put's
                 // unit.
-                var transaction = pick.Put.Copy<TransferPickLine>();
+                var transaction = putPick.Put.Copy<TransferPickLine>();
                 // All transactions share this order number, so SaveAndSendTransactions can clear
                 // previous results by it before inserting.
                 transaction.OrderNumber = TransactionResult;
                 transaction.Id = Counter.GenerateId();
-                transaction.DestinationLocation = pick.Put.Location;
-                transaction.DestinationWarehouse = pick.Put.Warehouse;
-                transaction.Location = pick.Pick.Location;
-                transaction.Warehouse = pick.Pick.Warehouse;
-                transaction.Qty = pick.Qty;
+                transaction.DestinationLocation = putPick.Put.Location;
+                transaction.DestinationWarehouse = putPick.Put.Warehouse;
+                transaction.Location = putPick.Pick.Location;
+                transaction.Warehouse = putPick.Pick.Warehouse;
+                transaction.Qty = putPick.Qty;
                 transactions.Add(transaction);
             }
 
