@@ -199,7 +199,7 @@ namespace DrateVex.Tests
                         foreach (var b in new[] { Widget, "9300000000035", Widget, Gadget })
                             Ui.Scan(p, b);
                     })
-                    .On<FormrmEnterVolume>(v =>
+                    .On<FormEnterVolume>(v =>
                     {
                         Ui.Field<TextBox>(v, "tbVolume").Text = "0.25";
                         Ui.Field<TextBox>(v, "tbWeight").Text = "7.5";

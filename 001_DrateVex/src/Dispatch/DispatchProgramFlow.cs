@@ -158,7 +158,7 @@ namespace DrateVex.Dispatch
         {
             try
             {
-                var form = new FormrmEnterVolume();
+                var form = new FormEnterVolume();
                 form.Execute(currentOrder);
                 form.Dispose();
             }

@@ -104,7 +104,7 @@ namespace DrateVex.ScanPack
         {
             try
             {
-                var form = new FormrmEnterVolume();
+                var form = new FormEnterVolume();
                 form.Execute(currentOrder);
                 form.Dispose();
             }

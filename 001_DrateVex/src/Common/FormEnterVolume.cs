@@ -9,7 +9,7 @@ namespace DrateVex.Common
     /// Asks for a picked order's volume and weight and sends them to the server; Back or the L key
     /// skips.
     /// </summary>
-    internal class FormrmEnterVolume : FormBase
+    internal class FormEnterVolume : FormBase
     {
         private Label lblTitle;
         private Label lblOrder;
@@ -83,7 +83,7 @@ namespace DrateVex.Common
             this.ResumeLayout(true);
         }
 
-        internal FormrmEnterVolume()
+        internal FormEnterVolume()
         {
             InitializeComponent();
         }
