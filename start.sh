@@ -18,4 +18,4 @@ mono stubs/Server/$bin/DrateVexServer.exe "$url" /tmp/dratevex-server &
 server=$!
 trap 'kill $server' EXIT
 export MONO_IOMAP=all MONO_PATH=/FlashDisk/DrateVex/_dll LD_LIBRARY_PATH=/FlashDisk/DrateVex/_dll
-mono 001_DrateVex/$bin/DrateVex.exe
+mono DrateVex/$bin/DrateVex.exe
