@@ -7,8 +7,8 @@ cd "$(dirname "$0")"
 dotnet build DrateVex.sln -nologo -v q
 bin=bin/Debug/net48
 mkdir -p /FlashDisk/DrateVex/_dll /temp
-cp stubs/Handheld/$bin/Handheld.dev.dll 002_BarcodeScanner/$bin/BarcodeScanner.dev.dll \
-   002_BarcodeScanner/$bin/Calib.dll 002_BarcodeScanner/$bin/libcoredll.so /FlashDisk/DrateVex/_dll/
+cp stubs/Handheld/$bin/Handheld.dev.dll BarcodeScanner/$bin/BarcodeScanner.dev.dll \
+   BarcodeScanner/$bin/Calib.dll BarcodeScanner/$bin/libcoredll.so /FlashDisk/DrateVex/_dll/
 url=${DRATEVEX_URL:-http://127.0.0.1:5171/}
 reg=~/.mono/registry/CurrentUser/software/asp/dratevex
 mkdir -p "$reg"

@@ -42,7 +42,7 @@ namespace DrateVex.Tests
                 return;
             Directory.CreateDirectory(PluginFolder);
             Directory.CreateDirectory("/temp");
-            foreach (var dir in new[] { Built("stubs/Handheld"), Built("002_BarcodeScanner") })
+            foreach (var dir in new[] { Built("stubs/Handheld"), Built("BarcodeScanner") })
                 foreach (var f in Directory.GetFiles(dir).Where(f => f.EndsWith(".dev.dll") || f.EndsWith("Calib.dll") || f.EndsWith(".so")))
                     File.Copy(f, Path.Combine(PluginFolder, Path.GetFileName(f)), true);
             DeviceLoader.Initialise();
