@@ -54,7 +54,7 @@ namespace DrateVex.Tests
                   .On<FormSelectLocation>(f => Ui.Scan(f, "A-01-01"))
                   .On<FormPickLines>(f =>
                   {
-                      foreach (var code in new[] { "NO-SUCH-ITEM", "9300000000011", "9300000000011", "9300000000028" })
+                      foreach (var code in new[] { "NO-SUCH-ITEM", "9300000000011", "9300000000011", "19300000000018", "9300000000028" })
                           Ui.Call(f, "__OnBarcode", code, "EAN13");
                       history = Ui.Field<ListView>(f, "listViewOrderLines").Items.Count;
                       Menu(f);
@@ -65,9 +65,10 @@ namespace DrateVex.Tests
                     new StocktakeProgramFlow(parent).Execute();
                 Assert.Equal(new[] { "You have scanned a barcode that is not in the database.\nPlease contact administrator!\nB/C:NO-SUCH-ITEM", "Counts submitted successfully." }, ui.Messages);
             }
-            // the two scans of the widget were merged, in the history too
-            Assert.Equal(2, history);
-            Assert.Equal(widgets + 2, Counted("WIDGET", "A-01-01"));
+            // the two scans of the widget were merged, in the history too; its carton scan is a
+            // count of its own, not 1 more each, and the server counts it as 12 each
+            Assert.Equal(3, history);
+            Assert.Equal(widgets + 14, Counted("WIDGET", "A-01-01"));
             Assert.Equal(gadgets + 1, Counted("GADGET", "A-01-01"));
         }
 
@@ -131,6 +132,18 @@ namespace DrateVex.Tests
                   {
                       Ui.Scan(f, "9300000000011");
                       Ui.Scan(f, "LAB001");
+                      // more than the assembly line requires and than its location holds: refused
+                      // as not in stock, before the over-pick question (answered Yes if it came)
+                      ui.On<FormPickItemDetails>(d =>
+                      {
+                          Ui.Field<TextBox>(d, "tbQty").Text = (stock + 1).ToString();
+                          Ui.Call(d, "btnSelect_Click", d, System.EventArgs.Empty);
+                          d.Close();
+                      }).Yes();
+                      var lv = Ui.Field<ListView>(f, "listViewOrderLines");
+                      lv.FocusedItem = lv.Items.Cast<ListViewItem>().First(i => ((JobLines)i.Tag).LineCode == "WIDGET" && ((JobLines)i.Tag).TaskName == "ASSEMBLY");
+                      lv.FocusedItem.Selected = true;
+                      Ui.Call(f, "listViewLines1_ItemActivate", f, System.EventArgs.Empty);
                       Ui.Call(f, "btnSubmit_Click", f, System.EventArgs.Empty);
                   })
                   .On<FormSelect>(f => Task(f, "FINISH"))
@@ -139,7 +152,8 @@ namespace DrateVex.Tests
                 new JobsProgramFlow().Execute();
                 var inUse = "This order/category is already in use by Ben Carter\nContinue?";
                 var overPick = new JobHeader().GetMessage(OrderMessage.PromptToAllowOverpick);
-                Assert.Equal(new[] { inUse, inUse, overPick, "Order submitted successfully. Please select a new order." }, ui.Messages);
+                var noStock = "No enough inventory to complete this transaction!";
+                Assert.Equal(new[] { inUse, inUse, overPick, noStock, "Order submitted successfully. Please select a new order." }, ui.Messages);
             }
             var lines = JobLines();
             Assert.Equal(finishLines + 1, lines.Count(l => l.TaskName == "FINISH" && l.LineCode == "WIDGET" && l.TotalIssuedQty == 1));

@@ -163,17 +163,6 @@ namespace DrateVex.Model
 
             im.ValidatePick(pick, opt);
 
-            // Unless AllowOverPick lets an over-pick through silently (OverPickMode.Allow), a pick
-            // that takes the total above the required quantity raises OverPickedException, which
-            // the screens answer by asking (Prompt) or refusing. For example, required 10 with 8
-            // picked raises on a pick of base quantity 3.
-            if (o.GetUiConfiguration().AllowOverPick != OverPickMode.Allow // not tolerate over pick
-                &&
-                ItemMaster.IsMore(im.GetBaseQty(pick) + GetQtyPicked(), GetQtyRequired())) // and over picking!
-            {
-                throw new OverPickedException();
-            }
-
             // Only physical items are checked for stock or duplicate serials. Inventory validation
             // covers serial duplicates itself, so the order-wide serial check runs only when
             // inventory is not validated.
@@ -187,6 +176,18 @@ namespace DrateVex.Model
                 {
                     CheckIfSerialPicked(pick);
                 }
+            }
+
+            // Unless AllowOverPick lets an over-pick through silently (OverPickMode.Allow), a pick
+            // that takes the total above the required quantity raises OverPickedException, which
+            // the screens answer by asking (Prompt) or refusing. For example, required 10 with 8
+            // picked raises on a pick of base quantity 3. It is raised after the stock and serial
+            // checks, so an over-pick that the screens accept has passed them.
+            if (o.GetUiConfiguration().AllowOverPick != OverPickMode.Allow // not tolerate over pick
+                &&
+                ItemMaster.IsMore(im.GetBaseQty(pick) + GetQtyPicked(), GetQtyRequired())) // and over picking!
+            {
+                throw new OverPickedException();
             }
 
             // Rounding that takes the quantity to 0 counts as missing input, and the UI is asked

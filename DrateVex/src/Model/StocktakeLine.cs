@@ -182,11 +182,11 @@ namespace DrateVex.Model
 
 		public override void AddPick(IPick pick)
 		{
-			// Merges into an existing pick with the same attributes instead of adding a row;
-			// history is recorded in both paths.
+			// Merges into an existing pick with the same attributes and unit instead of adding a
+			// row; history is recorded in both paths.
 			foreach (var p in GetPicks()) // find a pick with the same batch, serial, expiry
 			{
-				if (BasePick.IsTheSame(p, pick))
+				if (BasePick.IsTheSame(p, pick) && p.ItemUnit == pick.ItemUnit)
 				{
 					p.Qty += pick.Qty;
 					UpdatePick(p);
